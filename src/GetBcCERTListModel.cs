@@ -1,0 +1,24 @@
+using UnityEngine;
+using Newtonsoft.Json;
+
+namespace TorraRex
+{
+    /// <summary>
+    /// Request for the user's certificate list. Only the token and user id are sent.
+    /// </summary>
+    [JsonObject("getBcCERTList")]
+    public class GetBcCERTListModel
+    {
+        /// <summary>
+        /// ユーザートークン
+        /// </summary>
+        [JsonProperty("token")]
+        public string Token { get; set; }
+
+        /// <summary>
+        /// ユーザーID
+        /// </summary>
+        [JsonProperty("uid")]
+        public int Uid { get; set; }
+    }
+}

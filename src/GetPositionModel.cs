@@ -1,0 +1,37 @@
+using UnityEngine;
+using Newtonsoft.Json;
+
+namespace TorraRex
+{
+    /// <summary>
+    /// Request for a stored position in a world. CondUid, sent as cond_uid, names whose position is
+    /// asked for.
+    /// </summary>
+    [JsonObject("getPosition")]
+    public class GetPositionModel
+    {
+        /// <summary>
+        /// ユーザートークン
+        /// </summary>
+        [JsonProperty("token")]
+        public string Token { get; set; }
+
+        /// <summary>
+        /// ユーザーID
+        /// </summary>
+        [JsonProperty("uid")]
+        public int Uid { get; set; }
+
+        /// <summary>
+        /// ワールドID
+        /// </summary>
+        [JsonProperty("wid")]
+        public int WorldId { get; set; }
+
+        /// <summary>
+        /// 確認ユーザーID
+        /// </summary>
+        [JsonProperty("cond_uid")]
+        public int CondUid { get; set; }
+    }
+}

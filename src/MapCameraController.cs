@@ -1,0 +1,31 @@
+using UnityEngine;
+
+namespace TorraRex
+{
+    public class MapCameraController : MonoBehaviour
+    {
+        void Update()
+        {
+            // マップカメラ操作
+            if (SWInputManager.GetInputMode() == "map_move")
+            {
+                //前後左右移動
+                float v = Input.GetAxis("Vertical");
+                // Vertical input moves the camera along its own up axis, which fits a map camera
+                // looking down.
+                Vector3 vec = new Vector3(0, v, 0);
+                vec = transform.TransformDirection(vec);
+                vec *= 10.0f;
+                // fixedDeltaTime is used inside Update, so the speed of 10 units per second
+                // depends on the frame rate.
+                transform.localPosition += vec * Time.fixedDeltaTime;
+
+                float h = Input.GetAxis("Horizontal");
+                vec = new Vector3(h, 0, 0);
+                vec = transform.TransformDirection(vec);
+                vec *= 10.0f;
+                transform.localPosition += vec * Time.fixedDeltaTime;
+            }
+        }
+    }
+}
