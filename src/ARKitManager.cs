@@ -10,7 +10,6 @@ using TorraRex.SWinput;
 
 using TorraRex;
 
-using TorraRex.Utility;
 
 using TorraRex.UI;
 

@@ -350,7 +350,7 @@ namespace TorraRex
               SynchronizationContext mainThreadContext = SynchronizationContext.Current;
               // Only a UriFormatException from this call is caught below. On that path socket
               // stays null, so every Send method does nothing until Connect is called again.
-              socket = IO.Socket("https://ws1.realm-server.example/", options2);
+              socket = IO.Socket(Environment.GetEnvironmentVariable("WORLD_SERVER_URL") ?? "https://ws1.realm-server.example/", options2);
               // socketConnectionStatus is written from the socket's own threads with no lock. It
               // is read through isConnected and LogoutWorld.
               socket.On(Socket.EVENT_CONNECT, () => {

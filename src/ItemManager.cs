@@ -17,7 +17,7 @@ namespace TorraRex
 
         public static void AddItem(Item item)
         {
-
+            itemList[item.iid] = item;
         }
 
         public static void RemoveItem(int iid)

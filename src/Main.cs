@@ -74,6 +74,8 @@ public class Main : MonoBehaviour
         CommunicationManager.OnRecieveCharCmpAvatarEventHandler += OnRecieveAvatarChromaKeyStatus;
         CommunicationManager.OnRecieveWorldItemListEventHandler += OnRecieveWorldItemList;
         CommunicationManager.OnDeletedWorldItemEventHandler += OnDeletedWorldItem;
+        CommunicationManager.OnSavedWorldItemEventHandler += OnSavedWorldItem;
+        CommunicationManager.OnMovedWorldItemEventHandler += OnMovedWorldItem;
 
         WorldController.OnLoginWorldEventHandler += OnLoginWorld;
         WorldController.OnCompleteUnloadSceneEventHandler += OnCompleteUnloadScene;
@@ -349,6 +351,18 @@ public class Main : MonoBehaviour
     private void OnDeletedWorldItem(DeletedWorldItemStatusModel data)
     {
         Debug.Log("OnDeletedWorldItem");
+        SingletonMonoBehaviour<WorldController>.Instance.OnCompleteDeleteWordlItem(data.Q);
+    }
+
+    // 保存・移動の返信の q は対象の wiid
+    private void OnSavedWorldItem(SavedWorldItemStatusModel data)
+    {
+        SingletonMonoBehaviour<WorldController>.Instance.OnCompleteAddWordlItem(data.Q, SingletonMonoBehaviour<WorldController>.Instance.requestedWorldItem);
+    }
+
+    private void OnMovedWorldItem(MovedWorldItemStatusModel data)
+    {
+        SingletonMonoBehaviour<WorldController>.Instance.OnCompleteMoveWordlItem(data.Q, SingletonMonoBehaviour<WorldController>.Instance.requestedWorldItem);
     }
     
     private void OnLogoutWorld(int wid)
@@ -415,6 +429,7 @@ public class Main : MonoBehaviour
     {
         SingletonMonoBehaviour<CommunicationManager>.Instance.Close();
         SingletonMonoBehaviour<VivoxManager>.Instance.LogOut();
+        WorldManager.LogoutWorld();
         // Cleared here so the reconnect started right after does not trigger another logout.
         logoutFlag = false;
     }

@@ -51,6 +51,7 @@ namespace TorraRex
         //InputSystem発火時の処理　VR時LeftJoystick　PC・AR時DragJoystickの入力を受ける
         public void ReceiveSWInputModel(SWInputModel sWInputModel)  //受信メッセージ入力からの変換はSWinputManagerで処理
         {
+            uid = UserManager.GetMyUID().ToString();
             //VR接続時
             if (VRManager.Instance.GetVRMode())
             {
@@ -147,6 +148,11 @@ namespace TorraRex
 
             //PC時orスマホ時
             ReceiveAxis(sWInputModel.ReInputAxis); //パーパスからVR時とPC時の処理を呼び分ける。
+
+            if (sWInputModel.ReInputButtonX)
+            {
+                ReceiveFire();
+            }
 
             if (sWInputModel.UnityClick)
             {

@@ -45,6 +45,10 @@ namespace TorraRex
     /// Player (デフォルトのPlayer) のTransform
     /// </summary>
     private Transform playerDefaultTransform = null;
+    /// <summary>
+    /// 保存・移動を依頼中のワールドオブジェクト (157・158 の返信で確定する)
+    /// </summary>
+    public WorldItem requestedWorldItem = null;
 
     private void Start()
     {
@@ -354,7 +358,7 @@ namespace TorraRex
       else
       {
         WindowController.AlertDelete();
-        UserManager.SetMyNextWorldNo(worldId);
+        UserManager.SetMyNextWorldNo(0);
         LoginWorld(worldId);
       }
     }
@@ -560,6 +564,7 @@ namespace TorraRex
     public void AddWorldItem(int iid, float x, float y, float z, float rx, float ry, float rz)
     {
       int worldId = WorldManager.GetCurrentWorldId();
+      requestedWorldItem = new WorldItem { iid = iid, x = x, y = y, z = z, rx = rx, ry = ry, rz = rz };
       SingletonMonoBehaviour<CommunicationManager>.Instance.SaveWorldItem(worldId, iid, x, y, z, rx, ry, rz);
     }
     /// <summary>
@@ -595,6 +600,8 @@ namespace TorraRex
     public void MoveWorldItem(int wiid, float x, float y, float z, float rx, float ry, float rz)
     {
       int worldId = WorldManager.GetCurrentWorldId();
+      WorldItem item = WorldManager.GetCurrentWorldItem(wiid);
+      requestedWorldItem = new WorldItem { wiid = wiid, iid = item.iid, fid = item.fid, file_name = item.file_name, file_len = item.file_len, file_time = item.file_time, thumb = item.thumb, link = item.link, item_type = item.item_type, url = item.url, x = x, y = y, z = z, rx = rx, ry = ry, rz = rz };
       SingletonMonoBehaviour<CommunicationManager>.Instance.MoveWorldItem(worldId, wiid, 0, x, y, z, rx, ry, rz);
     }
     /// <summary>
@@ -602,7 +609,8 @@ namespace TorraRex
     /// </summary>
     public void OnCompleteMoveWordlItem(int wiid, WorldItem item)
     {
-      
+      WorldManager.RemoveCurrentWorldItem(wiid);
+      WorldManager.AddCurrentWorldItem(wiid, item);
     }
 
     public void DispWorldItem(int wiid, int iid, float x, float y, float z, float rx, float ry, float rz)

@@ -57,6 +57,12 @@ namespace TorraRex
             currentWorldScenePath = GetWorldScenePath(wid);
         }
 
+        //ワールドから出た時
+        public static void LogoutWorld()
+        {
+            currentWorldId = -1;
+        }
+
         public static string GetWorldScenePath()
         {
             return GetWorldScenePath(currentWorldId);

@@ -34,7 +34,7 @@ namespace TorraRex.UI
         {
             Data = data;
             imageInfos = await ImageManager.GetImageInfosRawImage(data);
-            WindowController.ItemSelectPageChange(imageInfos);
+            WindowController.ItemSelectPageChange(imageInfos, 1);
         }
     }
 }

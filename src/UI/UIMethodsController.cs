@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using TorraRex.AWS;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using Vuplex.WebView;
@@ -82,9 +81,9 @@ namespace TorraRex.UI
             RTCno.methods.Add((item) =>
             {
                 WindowController.DialogDelete();
-                // item.num on the dialog button is passed as the cancel target for the incoming
-                // call.
-                CommunicationManager.Instance.SendWebCallCancel(item.num);
+                // The caller's uid, which VideoChatEvent wrote on this dialog's No button, is the
+                // cancel target for the incoming call.
+                CommunicationManager.Instance.SendWebCallCancel(WindowManager.Getitem("DialogRTC_is2_No").GetComponent<ItemData>().num);
             });
             processes.Add(RTCno);
             //呼び出すほうのUI            

@@ -186,6 +186,8 @@ namespace TorraRex.UI
           x.id.Replace("d", "");
           UserManager.GetMyUID();
           Debug.Log(x.id);
+          ItemManager.SetCurrentItemID(int.Parse(x.id));
+          SWInputManager.SetInputMode("put_world_item");
           DeleteWindow("ItemSelectCanvas");
           gameObjects.Clear();
         });

@@ -35,7 +35,7 @@ namespace TorraRex.UI
             imageInfos = await ImageManager.GetImageInfosRawImage(data);
             // The current world id is passed so the page can take it into account when it lists
             // the worlds.
-            WindowController.WorldSelectPageChange(imageInfos, worldid:WorldManager.GetCurrentWorldId());
+            WindowController.WorldSelectPageChange(imageInfos, 1, WorldManager.GetCurrentWorldId());
         }
     }
 }
