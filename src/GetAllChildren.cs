@@ -13,9 +13,9 @@ public static class GetAllChildren
     }
     public static void GetChildren(GameObject obj, ref List<GameObject> allChildren)
     {
-        // This returns obj's own Transform, since GetComponentInChildren checks the object itself
-        // first.
-        Transform children = obj.GetComponentInChildren<Transform>();
+        // obj's own Transform. GetComponentInChildren would give null for an inactive object, so
+        // a hidden block would stop the walk.
+        Transform children = obj.transform;
         if (children.childCount == 0)
             return;
         foreach (Transform child in children)

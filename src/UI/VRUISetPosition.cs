@@ -12,7 +12,7 @@ namespace TorraRex.UI
 
         public void SetPosition()
         {
-            Transform eye = GameObject.Find("Main").transform.Find("Player/OVRCameraRig/TrackingSpace/CenterEyeAnchor");
+            Transform eye = GameObject.Find("Player").transform.Find("OVRCameraRig/TrackingSpace/CenterEyeAnchor");
             transform.position = eye.position + eye.forward * distance;
             transform.rotation = eye.rotation;
         }

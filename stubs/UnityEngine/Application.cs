@@ -26,7 +26,11 @@ namespace UnityEngine
 
         public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
 
-        public static void Quit() => Environment.Exit(0);
+        public static void Quit()
+        {
+            StandIn.Engine.Invoke(Loop.Quit);
+            Environment.Exit(0);
+        }
     }
 
     public static class Debug
@@ -101,7 +105,7 @@ namespace UnityEngine
         }
     }
 
-    /// Gizmos are drawn by the editor only; the stand-in keeps the settings and draws nothing.
+    // Gizmos are drawn by the editor only; the stand-in keeps the settings and draws nothing.
     public static class Gizmos
     {
         public static Color color { get; set; }

@@ -9,7 +9,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
-    /// Runtime listeners only (the stand-in format has no persistent calls); an exception in one is logged and the rest still run.
+    // Runtime listeners only (the stand-in format has no persistent calls); an exception in one is logged and the rest still run.
     [Serializable]
     public abstract class UnityEventBase
     {

@@ -23,6 +23,10 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
+                if (e is TargetInvocationException { InnerException: not null } t)
+                {
+                    e = t.InnerException;
+                }
                 Debug.LogError("Exception in " + (context == null ? "" : context.GetType().Name + ".") + what + ": " + e);
             }
         }
@@ -55,7 +59,7 @@ namespace UnityEngine
             }
         }
 
-        /// Brings the behaviours under go in line with their state: Awake once live and active, OnEnable / OnDisable as the flags say.
+        // Brings the behaviours under go in line with their state: Awake once live and active, OnEnable / OnDisable as the flags say.
         internal static void Sync(GameObject go, bool deep = true)
         {
             foreach (var g in deep ? SceneManagement.SceneManager.Walk(go).ToList() : new List<GameObject> { go })
@@ -87,7 +91,13 @@ namespace UnityEngine
             }
         }
 
-        internal static void ScheduleDestroy(Object obj, float time) => doomed.Add((obj, time));
+        internal static void ScheduleDestroy(Object obj, float time)
+        {
+            lock (doomed)
+            {
+                doomed.Add((obj, time));
+            }
+        }
 
         internal static void DestroyNow(Object obj)
         {
@@ -143,8 +153,12 @@ namespace UnityEngine
         internal static void EndOfFrame()
         {
             Resume(c => c.wait is WaitForEndOfFrame);
-            var now = doomed.Where(d => d.time <= Time.time).ToList();
-            doomed.RemoveAll(d => d.time <= Time.time);
+            List<(Object obj, float time)> now;
+            lock (doomed)
+            {
+                now = doomed.Where(d => d.time <= Time.time).ToList();
+                doomed.RemoveAll(d => d.time <= Time.time);
+            }
             foreach (var (obj, _) in now)
             {
                 DestroyNow(obj);
@@ -168,6 +182,17 @@ namespace UnityEngine
                 if (b.started && !b.IsGone && b.isActiveAndEnabled)
                 {
                     Send(b, "Update");
+                }
+            }
+        }
+
+        internal static void Quit()
+        {
+            foreach (var b in live.ToArray())
+            {
+                if (!b.IsGone)
+                {
+                    Send(b, "OnApplicationQuit");
                 }
             }
         }
@@ -210,7 +235,7 @@ namespace UnityEngine
             }
         }
 
-        /// Runs a coroutine until its next wait.
+        // Runs a coroutine until its next wait.
         static void Step(Coroutine c)
         {
             while (!c.done)

@@ -45,6 +45,7 @@ namespace UnityEngine.Video
     }
 }
 
+// Empty in use: a type is declared only so that the namespace exists for other assemblies' using lines.
 namespace UnityEngine.Rendering
 {
 }
@@ -61,8 +62,17 @@ namespace UnityEngine.Rendering.Universal
 
 namespace UnityEngine.Android
 {
+    public struct Permission
+    {
+        public const string Microphone = "android.permission.RECORD_AUDIO";
+    }
 }
 
 namespace UnityEngine.Serialization
 {
+    [System.AttributeUsage(System.AttributeTargets.Field)]
+    public sealed class FormerlySerializedAsAttribute : System.Attribute
+    {
+        public FormerlySerializedAsAttribute(string oldName) { }
+    }
 }

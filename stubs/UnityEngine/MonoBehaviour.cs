@@ -80,7 +80,7 @@ namespace UnityEngine
             remove => onCompleted -= value;
         }
 
-        /// Marks the operation done (from any thread); completed handlers run on the loop thread.
+        // Marks the operation done (from any thread); completed handlers run on the loop thread.
         internal void Complete()
         {
             progress = 1f;

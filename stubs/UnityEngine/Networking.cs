@@ -103,6 +103,7 @@ namespace UnityEngine.Networking
             {
                 all.Write(buffer, 0, n);
                 Interlocked.Add(ref received, n);
+                operation.progress = downloadProgress;
             }
             return all.ToArray();
         }
@@ -114,7 +115,7 @@ namespace UnityEngine.Networking
             error = fail;
             downloadHandler?.Receive(data, fail == null);
             isDone = true;
-            operation.Finish();
+            operation.Complete();
         }
 
         public void Dispose() => cancel.Cancel();

@@ -171,7 +171,7 @@ namespace UnityEngine
         public bool isActiveAndEnabled => isEnabled && owner != null && owner.activeInHierarchy;
     }
 
-    /// Copies a GameObject tree the way Instantiate does: serialized fields copied, references into the tree remapped.
+    // Copies a GameObject tree the way Instantiate does: serialized fields copied, references into the tree remapped.
     static class Cloner
     {
         const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -278,7 +278,7 @@ namespace UnityEngine
             return true;
         }
 
-        /// Fields Unity serializes: public or [SerializeField], not [NonSerialized]; stand-in engine types keep all theirs.
+        // Fields Unity serializes: public or [SerializeField], not [NonSerialized]; stand-in engine types keep all theirs.
         internal static FieldInfo[] Fields(Type type)
         {
             lock (fieldCache)
@@ -293,7 +293,7 @@ namespace UnityEngine
                     bool native = k.Namespace != null && k.Namespace.StartsWith("UnityEngine");
                     foreach (var f in k.GetFields(All))
                     {
-                        if (f.IsInitOnly || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType))
+                        if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || typeof(Delegate).IsAssignableFrom(f.FieldType))
                         {
                             continue;
                         }
@@ -321,7 +321,7 @@ namespace UnityEngine
             {
                 return IsSerializable(t.GetGenericArguments()[0]);
             }
-            return t.IsClass && t.IsSerializable && !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t)
+            return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t)
                 && (t.Namespace == null || !t.Namespace.StartsWith("System"));
         }
     }

@@ -78,7 +78,7 @@ namespace UnityEngine.SceneManagement
 
         internal static List<SceneData> LoadedData() => loaded.ToList();
 
-        /// Every object of every loaded scene, depth first, in scene order.
+        // Every object of every loaded scene, depth first, in scene order.
         internal static IEnumerable<GameObject> AllLiveObjects()
         {
             foreach (var s in LoadedData())

@@ -1,0 +1,21 @@
+// Stand-in for the ProFlares asset: flares and their batch keep their atlas; nothing is drawn.
+using UnityEngine;
+
+public class ProFlareAtlas : MonoBehaviour
+{
+}
+
+public class ProFlare : MonoBehaviour
+{
+    public ProFlareAtlas _Atlas;
+}
+
+public class ProFlareBatch : MonoBehaviour
+{
+    public ProFlareAtlas _atlas;
+
+    /// The atlas the batch last rebuilt with.
+    public ProFlareAtlas builtAtlas { get; private set; }
+
+    public void ForceRefresh() => builtAtlas = _atlas;
+}

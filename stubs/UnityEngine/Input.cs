@@ -1,0 +1,46 @@
+// Stand-in for Unity's Input and KeyCode (engine stand-in, not the real engine): fed by the console device.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Input
+    {
+        internal static readonly HashSet<KeyCode> keys = new();
+        internal static readonly HashSet<string> buttons = new();
+        internal static readonly Dictionary<string, float> axes = new();
+        internal static bool mouseDown;
+
+        public static Vector3 mousePosition { get; internal set; }
+
+        public static bool GetKey(KeyCode key) => keys.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
+        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
+        public static bool GetButtonDown(string buttonName) => buttons.Contains(buttonName);
+        public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
+
+        // One-frame input (key, button, mouse click) ends with the frame.
+        internal static void EndFrame()
+        {
+            keys.Clear();
+            buttons.Clear();
+            mouseDown = false;
+        }
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+        Mouse0 = 323, Mouse1, Mouse2
+    }
+}
