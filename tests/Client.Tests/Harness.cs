@@ -68,6 +68,28 @@ public class ChildProcess : IDisposable
 
     public void Send(string line) { process.StandardInput.WriteLine(line); process.StandardInput.Flush(); }
 
+    /// <summary>The console's `tree`: the open windows, one object a line.</summary>
+    public List<string> Tree()
+    {
+        int from;
+        lock (lines) from = lines.Count;
+        Send("tree");
+        Send("mark");
+        WaitFor("unknown command: mark");
+        lock (lines) return lines.Skip(from).TakeWhile(l => l != "unknown command: mark").ToList();
+    }
+
+    /// <summary>Sends `tree` until a line of it matches.</summary>
+    public void WaitTree(string pattern, int seconds = 30)
+    {
+        var until = DateTime.UtcNow.AddSeconds(seconds);
+        while (!Tree().Any(l => Regex.IsMatch(l, pattern)))
+        {
+            if (DateTime.UtcNow > until) throw new TimeoutException($"no /{pattern}/ in tree:\n" + string.Join("\n", Tree()));
+            Thread.Sleep(300);
+        }
+    }
+
     public bool WaitExit(int seconds) => process.WaitForExit(seconds * 1000);
 
     public void Dispose()
@@ -108,5 +130,30 @@ public class Client : ChildProcess
             ("WORLD_SERVER_URL", $"http://127.0.0.1:{port}/"))
     {
         DataPath = dataPath;
+    }
+
+    /// <summary>Waits for the login window; a connect error is answered as the retry button does.</summary>
+    public void WaitLoginWindow()
+    {
+        for (int i = 0; WaitFor("前回のuid|OnSocketConnectError", 60).Value == "OnSocketConnectError" && i < 3; i++)
+        {
+            Send("send Main RetrySocketConnect");
+        }
+    }
+
+    public void LoginMember(string mail = "alice@example.com", string password = "alice123")
+    {
+        WaitLoginWindow();
+        Send($"type LoginCenter_is1_Email {mail}");
+        Send($"type LoginCenter_is1_Password {password}");
+        Send("click LoginCenter_is3_Login");
+    }
+
+    /// <summary>Logs in and waits until the default world is loaded and its menus are shown.</summary>
+    public void EnterWorld(string mail = "alice@example.com", string password = "alice123")
+    {
+        LoginMember(mail, password);
+        WaitFor("WorldCloud が見つかりました", 90);
+        WaitTree("^MainWindowCanvas");
     }
 }
