@@ -76,6 +76,7 @@ namespace RenderHeads.Media.AVProVideo
             m_VideoPath = path;
             m_AutoStart = autoPlay;
             opened = playing = false;
+            Debug.Log("AVPro OpenVideoFromFile " + path);
             int open = ++openCount;
             bool found = !string.IsNullOrEmpty(path)
                 && (Uri.TryCreate(path, UriKind.Absolute, out var uri) && !uri.IsFile || File.Exists(FullPath(location, path)));
@@ -127,7 +128,11 @@ namespace RenderHeads.Media.AVProVideo
 
         public void Pause() => playing = false;
 
-        public void Stop() => playing = false;
+        public void Stop()
+        {
+            playing = false;
+            Debug.Log("AVPro Stop " + m_VideoPath);
+        }
 
         public bool IsPlaying() => playing;
     }

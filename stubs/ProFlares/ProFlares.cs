@@ -17,5 +17,9 @@ public class ProFlareBatch : MonoBehaviour
     /// The atlas the batch last rebuilt with.
     public ProFlareAtlas builtAtlas { get; private set; }
 
-    public void ForceRefresh() => builtAtlas = _atlas;
+    public void ForceRefresh()
+    {
+        builtAtlas = _atlas;
+        Debug.Log("ProFlareBatch atlas " + (_atlas ? _atlas.name : "none"));
+    }
 }
