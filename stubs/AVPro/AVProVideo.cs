@@ -1,4 +1,4 @@
-// Stand-in for AVPro Video (RenderHeads) 1.x: a MediaPlayer that keeps the media it opens and raises its events; no decoding.
+// Stand-in for AVPro Video (RenderHeads) 1.x: a MediaPlayer that keeps the media it opens, logs opens and stops, and raises its events; no decoding.
 using System;
 using System.IO;
 using Cysharp.Threading.Tasks;

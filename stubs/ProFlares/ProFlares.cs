@@ -1,4 +1,4 @@
-// Stand-in for the ProFlares asset: flares and their batch keep their atlas; nothing is drawn.
+// Stand-in for the ProFlares asset: flares and their batch keep their atlas (the batch logs a refresh); nothing is drawn.
 using UnityEngine;
 
 public class ProFlareAtlas : MonoBehaviour
