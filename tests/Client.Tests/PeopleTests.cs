@@ -76,16 +76,24 @@ public class PeopleTests
     }
 
     [Fact]
-    public void FavoriteSaveStoresThePlaceAndBuildsTheRows()
+    public void FavoriteSaveListsRowsTeleportsBackAndDeletes()
     {
-        // Only the save has a console route: the list takes a Toggle and the rows sit in the inactive old panel.
+        // OnClickFavoriteButton takes a Toggle (no console route); the 311 after a save builds the rows too.
+        // The rows' buttons sit in the inactive old panel, so their handlers on UIManager are reached with `send`.
         using var server = new Server();
         using var client = new Client(server.Port);
         client.EnterWorld();
         client.Send("send Main OnClickSaveFavoriteButton");
-        server.WaitFor(@"recv 210 .*""wid"":11,""favorite_name"":""Lobby \(");
-        server.WaitFor(@"send 311 to 1 \{""rows"":\[\{""favorite_name"":""Lobby \(");
-        client.WaitFor(@"お気に入り：Lobby \(");
+        server.WaitFor(@"recv 210 .*""wid"":11,""favorite_name"":""Lobby \(0,0,0\)""");
+        client.WaitFor(@"お気に入り：Lobby \(0,0,0\)");
+        client.Send("axis AxisY 1");
+        server.WaitFor(@"recv 201 .*""z"":[1-9]");
+        client.Send("axis AxisY 0");
+        client.Send("send Main OnClickSelectFavoriteButton 0");
+        server.WaitFor(@"recv 201 .*""x"":0,""y"":0,""z"":0\}");
+        client.Send("send Main OnClickDeleteFavoriteButton 0");
+        server.WaitFor(@"recv 212 .*""favorite_name"":""Lobby \(0,0,0\)""");
+        server.WaitFor(@"send 311 to 1 \{""rows"":\[\]\}");
     }
 
     [Fact]
