@@ -13,6 +13,14 @@ public class PeopleTests
         return i >= 0 && tree.Skip(i + 1).TakeWhile(l => l.Length - l.TrimStart().Length > depth).Any(l => l.Trim() == child);
     }
 
+    /// <summary>Whether the tree comes to pass the check within 10 seconds.</summary>
+    private static bool TreeWhen(Client client, Func<List<string>, bool> check)
+    {
+        for (var until = DateTime.UtcNow.AddSeconds(10); !check(client.Tree()); Thread.Sleep(200))
+            if (DateTime.UtcNow > until) return false;
+        return true;
+    }
+
     [Fact]
     public void ProfileNameTagAsksAndFillsProfBlock()
     {
@@ -61,18 +69,11 @@ public class PeopleTests
         bob.WaitFor(@"WebView LoadUrl http://\S+/webcall/1-2\.html");
         // full: the browser moves into the VideoChat window; close: back; UserProf close: a fresh browser, block hidden
         alice.Send("click UserProf_is4_full");
-        alice.WaitTree(@"^\s+VideoWindow_is1_full");
-        var tree = alice.Tree();
-        Assert.True(Holds(tree, "VideoWindow_is1_full", "Browser (GUI)") && !Holds(tree, "UserProf_is0_proimage", "Browser (GUI)"));
+        Assert.True(TreeWhen(alice, t => Holds(t, "VideoWindow_is1_full", "Browser (GUI)") && !Holds(t, "UserProf_is0_proimage", "Browser (GUI)")));
         alice.Send("click VideoWindow_is0_close");
-        alice.WaitTree(@"^\s+UserProf_is0_proimage");
-        tree = alice.Tree();
-        Assert.True(Holds(tree, "UserProf_is0_proimage", "Browser (GUI)"));
-        Assert.DoesNotContain("VideoChatCanvas", tree);
+        Assert.True(TreeWhen(alice, t => Holds(t, "UserProf_is0_proimage", "Browser (GUI)") && !t.Contains("VideoChatCanvas")));
         alice.Send("click UserProf_is3_close");
-        var until = DateTime.UtcNow.AddSeconds(10);
-        while (alice.Tree().Any(l => l.Contains("UserProf_is0_proimage")) && DateTime.UtcNow < until) Thread.Sleep(200);
-        Assert.DoesNotContain(alice.Tree(), l => l.Contains("UserProf_is0_proimage"));
+        Assert.True(TreeWhen(alice, t => !t.Any(l => l.Contains("UserProf_is0_proimage"))));
     }
 
     [Fact]
