@@ -106,13 +106,13 @@ public class ChildProcess : IDisposable
     }
 }
 
-/// <summary>The game server stand-in on a free port.</summary>
+/// <summary>The game server stand-in on a free port (or the port given).</summary>
 public class Server : ChildProcess
 {
     public readonly int Port;
 
-    public Server(string appVersion = null)
-        : base("node", $"\"{Path.Combine(Root, "stubs", "server", "server.js")}\" 0", ("APP_VERSION", appVersion ?? ""))
+    public Server(string appVersion = null, int port = 0)
+        : base("node", $"\"{Path.Combine(Root, "stubs", "server", "server.js")}\" {port}", ("APP_VERSION", appVersion ?? ""))
     {
         Port = int.Parse(WaitFor(@"listening on (\d+)").Groups[1].Value);
     }
