@@ -46,7 +46,10 @@ public class StartTests
     {
         using var server = new Server(appVersion: "9.0.0");
         using var client = new Client(server.Port);
-        client.WaitFor("最新版に更新してください", 60);
+        for (int i = 0; client.WaitFor("最新版に更新してください|OnSocketConnectError", 60).Value == "OnSocketConnectError" && i < 3; i++)
+        {
+            client.Send("send Main RetrySocketConnect"); // as WaitLoginWindow does on a busy machine
+        }
         client.WaitTree("VersionUpdate_is0_update");
         Assert.False(client.Active("LoginScreen"));
         client.Send("click VersionUpdate_is0_update");

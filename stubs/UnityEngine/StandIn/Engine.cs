@@ -151,6 +151,8 @@ namespace UnityEngine.StandIn
 
         static void RunFrame()
         {
+            // Work posted before this frame runs first, so what a command posts (a click's press) waits for the next one.
+            context.RunPending();
             while (commands.TryDequeue(out var line))
             {
                 try
@@ -162,7 +164,6 @@ namespace UnityEngine.StandIn
                     Debug.Log(line + ": " + e.Message);
                 }
             }
-            context.RunPending();
             foreach (var handler in EarlyFrame?.GetInvocationList() ?? new Delegate[0])
             {
                 Loop.Protect((Action)handler, null, "Engine.EarlyFrame");
