@@ -66,7 +66,11 @@ public class StartTests
         using var client = new Client(port);
         client.WaitFor("^OnSocketConnectError$", 60);
         Assert.True(client.Active("RetryUI"));
-        Assert.Contains(client.Tree(), l => l.Contains("SHERPA WORLDサーバーに接続中..."));
+        client.Send("send Main RetrySocketConnect");
+        client.WaitFor("^OnSocketConnectError$", 60);
+        var tree = client.Tree();
+        Assert.Single(tree, "AlertWindowCanvas"); // the retry's alert replaces the first one
+        Assert.Contains(tree, l => l.Contains("SHERPA WORLDサーバーに接続中..."));
         using var server = new Server(port: port);
         client.Send("send Main RetrySocketConnect");
         client.WaitLoginWindow();
@@ -97,15 +101,12 @@ public class StartTests
     }
 
     [Fact]
-    public void WindowSystem_AlertReplacesAlert_ErrorWindowOkHides_QuitEndsTheProgram()
+    public void WindowSystem_ErrorWindowShows_OkHidesIt_QuitEndsTheProgram()
     {
         using var server = new Server();
         using var client = new Client(server.Port);
         client.LoginMember(password: "wrong");
         client.WaitFor("^OnErrorLogin$");
-        var tree = client.Tree();
-        Assert.Single(tree, "AlertWindowCanvas");
-        Assert.Contains(tree, l => l.Contains("TORRAREX サーバーにログイン中…"));
         Assert.True(client.Active("ErrorWindow"));
         client.Send("send ErrorWindow OnClickCloseButton");
         Assert.False(client.Active("ErrorWindow"));
