@@ -158,8 +158,8 @@ namespace VivoxUnity
         readonly Dictionary<AccountId, LoginSession> logins = new Dictionary<AccountId, LoginSession>();
 
         public bool Initialized { get; private set; }
-        public IAudioDevices AudioInputDevices { get; } = new AudioDevices();
-        public IAudioDevices AudioOutputDevices { get; } = new AudioDevices();
+        public IAudioDevices AudioInputDevices { get; } = new AudioDevices("input");
+        public IAudioDevices AudioOutputDevices { get; } = new AudioDevices("output");
 
         public void Initialize(VivoxConfig config = null) => Initialized = true;
 
@@ -227,10 +227,26 @@ namespace VivoxUnity
         }
     }
 
+    /// Keeps mute and volume, and prints each change (the console stands in for the speaker and the mic).
     sealed class AudioDevices : IAudioDevices
     {
-        public bool Muted { get; set; }
-        public int VolumeAdjustment { get; set; }
+        readonly string name;
+        bool muted;
+        int volume;
+
+        public AudioDevices(string name) => this.name = name;
+
+        public bool Muted
+        {
+            get => muted;
+            set { muted = value; Debug.Log("Vivox " + name + " muted " + value); }
+        }
+
+        public int VolumeAdjustment
+        {
+            get => volume;
+            set { volume = value; Debug.Log("Vivox " + name + " volume " + value); }
+        }
 
         public IAsyncResult BeginRefresh(AsyncCallback cb)
         {
@@ -459,6 +475,10 @@ namespace VivoxUnity
             if (Key.Type != ChannelType.Positional)
             {
                 throw new InvalidOperationException("Set3DPosition needs a positional channel");
+            }
+            if (Position != (speakerPos, listenerPos, listenerAtOrient, listenerUpOrient))
+            {
+                Debug.Log("Vivox 3D position " + Key.Name + " speaker " + speakerPos + " listener " + listenerPos);
             }
             Position = (speakerPos, listenerPos, listenerAtOrient, listenerUpOrient);
         }
