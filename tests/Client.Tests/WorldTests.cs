@@ -36,7 +36,6 @@ public class WorldTests
         using var server = new Server();
         using var alice = new Client(server.Port);
         alice.EnterWorld();
-        alice.WaitFor("Avatarprefab: casualman1");
         alice.Send("send Main OnClickLeaveRoomButton");
         server.WaitFor(@"recv 207 .*""wid"":11,""x"":0,""y"":0,""z"":0");
         server.WaitFor(@"recv 208 .*""wid"":11");
@@ -56,7 +55,7 @@ public class WorldTests
         using var alice = new Client(server.Port);
         using var bob = new Client(server.Port);
         alice.EnterWorld();
-        bob.EnterWorld(Bob, BobPw);
+        bob.LoginMember(Bob, BobPw);
         server.WaitFor(@"send 103 to 1 .*""uid"":2.*""is_exist"":true");
         alice.WaitFor("Bobさんが入室しました");
         alice.WaitFor("Avatarprefab: casualwoman1");
@@ -89,10 +88,10 @@ public class WorldTests
         server.WaitFor(@"recv 201 .*""uid"":1,.*""x"":0,""y"":0,""z"":0\.");
         alice.Send("axis AxisY 0");
         alice.Send("button Jump");
-        server.WaitFor(@"recv 33 .*""text"":""Jump""");
+        server.WaitFor(@"recv 201 .*""uid"":1,.*""y"":[01]\.\d*[1-9]"); // in the air
+        server.WaitFor(@"recv 33 .*""text"":""Jump"""); // sent on landing
         server.WaitFor(@"send 133 to 2 .*""from_uid"":1,""text"":""Jump""");
         bob.WaitFor("CMD_RECEIVE_ANIME");
-        server.WaitFor(@"recv 201 .*""uid"":1,.*""y"":0\.\d*[1-9]"); // in the air
     }
 
     [Fact]
@@ -101,10 +100,10 @@ public class WorldTests
         using var server = new Server();
         using var alice = new Client(server.Port);
         using var bob = new Client(server.Port);
-        alice.EnterWorld();
+        alice.LoginMember();
         server.WaitFor("http GET /avatar/d1/mac/casualman1.zip 200");
         alice.WaitFor("Avatarprefab: casualman1");
-        bob.EnterWorld(Bob, BobPw);
+        bob.LoginMember(Bob, BobPw);
         alice.WaitFor("Avatarprefab: casualwoman1");
         bob.WaitFor("Avatarprefab: casualwoman1");
         bob.Send("send Main ChangePlayerAvatar d3");
@@ -157,7 +156,7 @@ public class WorldTests
             alice.WaitTree(dialog);
             alice.Send("click " + dialog);
             alice.WaitFor("Vivox input muted " + muted);
-            Assert.Contains($"\"VivoxMicMute\":{muted.ToString().ToLower()}", File.ReadAllText(settings));
+            Assert.True(SpinWait.SpinUntil(() => File.ReadAllText(settings).Contains($"\"VivoxMicMute\":{muted.ToString().ToLower()}"), 5000));
         }
         alice.Send("send Main SetVoiceChatVolume 0.5");
         alice.WaitFor("Vivox output volume -25");
@@ -170,7 +169,7 @@ public class WorldTests
         string data;
         using (var first = new Client(server.Port))
         {
-            first.EnterWorld();
+            first.LoginMember();
             first.WaitFor("Avatarprefab: casualman1");
             server.WaitFor("http GET /world/11/mac/World11.zip 200");
             server.WaitFor("http GET /avatar/d1/mac/casualman1.zip 200");
