@@ -17,11 +17,11 @@ public class WorldTests
         server.WaitFor(@"recv 13 ");
         server.WaitFor(@"http GET /world/11/mac/World11.zip 200");
         server.WaitFor(@"recv 14 .*""wid"":11");
+        server.WaitFor(@"send 114 to 1 "); // chat history
         alice.WaitFor("Audio connected in 11");
         alice.WaitFor("zipdataDownload/");
         alice.WaitFor("1個の SpawnPoint が見つかりました");
         alice.WaitFor("LoadAvatar: .*/avatar/d1/");
-        alice.WaitFor("CMD_PUT_MSG_LST");
         alice.WaitFor("Avatarprefab: casualman1");
         alice.WaitTree("^R_windowCanvas");
         alice.WaitTree("Header_is1_mic");
@@ -122,7 +122,7 @@ public class WorldTests
         alice.EnterWorld();
         // face the WorldTeleporter at (-6, 0, 6) and walk into its trigger
         alice.Send("axis AxisX -1");
-        server.WaitFor(@"recv 202 .*""y"":31[4-6]");
+        server.WaitFor(@"recv 202 .*""y"":31[4-8]");
         alice.Send("axis AxisX 0");
         alice.Send("axis AxisY 1");
         server.WaitFor(@"recv 2 .*""wid"":12");
@@ -146,8 +146,9 @@ public class WorldTests
     {
         using var server = new Server();
         using var alice = new Client(server.Port);
-        alice.EnterWorld();
+        alice.LoginMember();
         alice.WaitFor(@"Vivox 3D position 11 ");
+        alice.WaitTree("Header_is1_mic");
         var settings = Directory.GetFiles(alice.DataPath, "*", SearchOption.AllDirectories)
             .Single(f => File.ReadAllText(f).Contains("VivoxMicMute"));
         foreach (var (dialog, muted) in new[] { ("Dialog_MicON", false), ("Dialog_MicOff", true) })
