@@ -58,6 +58,7 @@ public class WorldTests
         bob.LoginMember(Bob, BobPw);
         server.WaitFor(@"send 103 to 1 .*""uid"":2.*""is_exist"":true");
         alice.WaitFor("Bobさんが入室しました");
+        alice.WaitFor("SetUserName: Bob<<<"); // the user-list row
         alice.WaitFor("Avatarprefab: casualwoman1");
         bob.WaitFor("Avatarprefab: casualman1"); // Alice, already there
         bob.Send("send Main OnClickLeaveRoomButton");
