@@ -1,4 +1,5 @@
-// Stand-in for the Oculus Integration's OVRInput / OVRManager: no controller is attached here, so inputs read as released.
+// Stand-in for the Oculus Integration's OVRInput / OVRManager: the left controller is the console's axes and buttons
+// (`axis LThumbstickX 1`, `axis LThumbstickY 1`, `button Y`, `button X`, `button LIndexTrigger`).
 using UnityEngine;
 
 public static class OVRInput
@@ -17,9 +18,9 @@ public static class OVRInput
         LThumbstick = 0x01,
     }
 
-    public static Vector2 Get(RawAxis2D rawMask) => Vector2.zero;
+    public static Vector2 Get(RawAxis2D rawMask) => new Vector2(Input.GetAxis(rawMask + "X"), Input.GetAxis(rawMask + "Y"));
 
-    public static bool GetDown(RawButton rawMask) => false;
+    public static bool GetDown(RawButton rawMask) => Input.GetButtonDown(rawMask.ToString());
 }
 
 /// The scene's OVRManager (set in Awake); when the scene has none, one is made on first use.

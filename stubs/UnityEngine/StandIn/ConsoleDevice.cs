@@ -75,7 +75,8 @@ namespace UnityEngine.StandIn
             {
                 throw new ArgumentException(name + " has no Button or Toggle");
             }
-            Engine.Post(() =>
+            // Posted twice: work posted now still runs in this frame's RunPending.
+            Engine.Post(() => Engine.Post(() =>
             {
                 if (button != null)
                 {
@@ -85,7 +86,7 @@ namespace UnityEngine.StandIn
                 {
                     toggle.Press();
                 }
-            });
+            }));
         }
 
         static void Type(string name, string text)
