@@ -161,6 +161,11 @@ namespace UnityEngine
             {
                 return value;
             }
+            // An object argument, as the Inspector wires one: the active object of that name (the console's `send`).
+            if (typeof(Object).IsAssignableFrom(type) && Find(value.ToString()) is GameObject go)
+            {
+                return type == typeof(GameObject) ? go : go.GetComponent(type);
+            }
             return type.IsEnum ? Enum.Parse(type, value.ToString(), true)
                 : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }

@@ -123,6 +123,10 @@ public class MenuTests
         server.WaitFor(@"send 131 to 2 .*""data"":""wave""");
         bob.WaitFor("CMD_RECEIVE_TXT");
         Assert.False(alice.Sees("CMD_RECEIVE_TXT", 1));
+        alice.Send("type Chat_is3_ChatInput old");
+        alice.Send("send Main OnCickSendChatButton Chat_is3_ChatInput"); // UIManager's send, the field as its argument
+        server.WaitFor(@"send 132 to 2 .*""msg"":""old""");
+        alice.WaitTree(@"Chat_is3_ChatInput \[input """"\]");
         alice.Send("click Chat_is4_closechatwindow");
         alice.WaitTree(@"^\s+profUI$");
         WaitTreeGone(alice, @"^\s+Chat$");
@@ -146,6 +150,10 @@ public class MenuTests
         Until(() => !MapIsland1(client.Tree()));
         client.Send("click Map_is0_small");
         Until(() => MapIsland1(client.Tree()));
+        client.Send("send Main OnClickSButton"); // MapController's sizes
+        client.Send("send Main OnClickMButton");
+        client.Send("send Main OnClickLButton");
+        Assert.False(client.Sees("Exception in", 1));
         client.Send("click Header_is1_180");
         client.WaitFor("^Header_is1_180");
         client.Send("click Header_is1_respawn");
@@ -178,6 +186,10 @@ public class MenuTests
         server.WaitFor(@"recv 201 .*""z"":[1-9]");
         client.Send("axis LThumbstickY 0");
         Assert.False(client.Sees("NullReferenceException", 1)); // the avatar is found by the logged-in uid
+        client.Send("button Y"); // the Y button hides the menu and shows it again
+        Until(() => client.Tree().SequenceEqual(new[] { "tree: no ALLCanvas" }));
+        client.Send("button Y");
+        client.WaitTree(@"^MainWindow_VRCanvas");
         client.Send("click VRUI_logo");
         WaitTreeGone(client, @"^\s+VRUI_World");
         client.Send("click VRUI_logo");
@@ -211,11 +223,13 @@ public class MenuTests
     }
 
     [Fact]
-    public void SoundVolumesSetTheMixer()
+    public void EmoteShowsAndSoundVolumesSetTheMixer()
     {
         using var server = new Server();
         using var client = new Client(server.Port);
-        client.WaitLoginWindow();
+        client.EnterWorld();
+        client.Send("send Player OnClick Smile"); // Resources Emote/Smile under the player for 2 s
+        Assert.False(client.Sees("Exception in", 2));
         client.Send("send Main SetMasterVolume 0.5");
         client.WaitFor("^Master: -40$");
         client.Send("send Main SetBGMVolume 0.25");
