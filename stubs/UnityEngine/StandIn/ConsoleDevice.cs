@@ -75,8 +75,7 @@ namespace UnityEngine.StandIn
             {
                 throw new ArgumentException(name + " has no Button or Toggle");
             }
-            // Posted twice: work posted now still runs in this frame's RunPending.
-            Engine.Post(() => Engine.Post(() =>
+            Engine.Post(() =>
             {
                 if (button != null)
                 {
@@ -86,7 +85,7 @@ namespace UnityEngine.StandIn
                 {
                     toggle.Press();
                 }
-            }));
+            });
         }
 
         static void Type(string name, string text)
