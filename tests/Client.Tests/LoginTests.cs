@@ -99,7 +99,7 @@ public class LoginTests
 
     // ModuleManager.voiceChat is a scene field that no console command can change: only the "on" path is run.
     [Fact]
-    public void VoiceLogin_LogsInToVivox_ThenFetchesTheUserList()
+    public void VoiceLogin_LogsInToVivox_AppliesTheSavedMute_ThenFetchesTheUserList()
     {
         using var server = new Server();
         using var client = new Client(server.Port);
@@ -108,6 +108,7 @@ public class LoginTests
         client.WaitFor("■　LoggingIn");
         Assert.False(server.Sees(@"recv 11 ", 0));
         client.WaitFor("■　LoggedIn");
+        client.WaitFor("^Vivox input muted True"); // the saved mute, on by default
         client.WaitFor("^CMD_PUT_USER_LST");
         server.WaitFor(@"recv 11 ");
     }
