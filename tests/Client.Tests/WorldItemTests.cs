@@ -77,4 +77,47 @@ public class WorldItemTests
         client.WaitFor("^OnDeletedWorldItem$");
         Assert.False(client.Sees("Exception in", 1));
     }
+
+    /// <summary>MoveWorldItem has no console route, so this one runs the start in the test process and
+    /// calls it on the loop thread, then reads WorldManager there.</summary>
+    [Fact]
+    public void MovedPlacedAndDeletedItemsAreFollowedByWorldManager()
+    {
+        using var server = new Server();
+        Environment.SetEnvironmentVariable("WORLD_SERVER_URL", $"http://127.0.0.1:{server.Port}/");
+        UnityEngine.Application.persistentDataPath = Directory.CreateTempSubdirectory("client").FullName;
+        UnityEngine.StandIn.Engine.Start("Main");
+        try
+        {
+            T On<T>(Func<T> read) => UnityEngine.StandIn.Engine.Invoke(read);
+            void Until(Func<bool> done, string retry = null)
+            {
+                for (int i = 0; !On(done); i++)
+                {
+                    Assert.True(i < 600, "timed out");
+                    if (retry != null && i % 100 == 99) UnityEngine.StandIn.Engine.Command(retry);
+                    Thread.Sleep(100);
+                }
+            }
+            var items = TorraRex.WorldManager.GetCurrentWorldItemList();
+            Until(() => UnityEngine.GameObject.Find("LoginCenter_is1_Email") != null, "send Main RetrySocketConnect");
+            UnityEngine.StandIn.Engine.Command("type LoginCenter_is1_Email alice@example.com");
+            UnityEngine.StandIn.Engine.Command("type LoginCenter_is1_Password alice123");
+            UnityEngine.StandIn.Engine.Command("click LoginCenter_is3_Login");
+            Until(() => items.ContainsKey(1));
+            On(() => { TorraRex.WorldController.Instance.MoveWorldItem(1, 5, 0, 6, 0, 90, 0); return 0; });
+            server.WaitFor(@"recv 58 .*""wiid"":1");
+            Until(() => items[1].x == 5 && items[1].z == 6 && items[1].ry == 90);
+            Assert.Equal("welcome.txt", On(() => items[1].file_name));
+            On(() => { TorraRex.WorldController.Instance.AddWorldItem(3, 1, 0, 2, 0, 0, 0); return 0; });
+            var wiid = int.Parse(server.WaitFor(@"send 157 to 1 .*""q"":(\d+),").Groups[1].Value);
+            Until(() => items.ContainsKey(wiid) && items[wiid].iid == 3 && items[wiid].z == 2);
+            On(() => { TorraRex.WorldController.Instance.RemoveWorldItem(1); return 0; });
+            Until(() => !items.ContainsKey(1));
+        }
+        finally
+        {
+            UnityEngine.StandIn.Engine.Stop();
+        }
+    }
 }
