@@ -3,6 +3,9 @@
 using System.Diagnostics;
 using System.Text.RegularExpressions;
 
+// One test at a time: each starts a server and clients, and the project's 3 s connect timeout is short on a busy machine.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Client.Tests;
 
 public class ChildProcess : IDisposable
