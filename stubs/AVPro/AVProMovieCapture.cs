@@ -16,7 +16,6 @@ namespace RenderHeads.Media.AVProMovieCapture
         public string FilenamePrefix { get; set; } = "MovieCapture";
         public bool AllowManualFileExtension { get; set; }
         public string LastFilePath { get; private set; }
-        public bool IsCapturing() => file != null;
 
         FileStream file;
 

@@ -41,7 +41,6 @@ namespace RenderHeads.Media.AVProVideo
         void Play();
         void Pause();
         void Stop();
-        bool IsPlaying();
     }
 
     /// Opening raises MetaDataReady and ReadyToPlay a frame later (or Error / LoadFailed for a missing local file), then
@@ -133,7 +132,5 @@ namespace RenderHeads.Media.AVProVideo
             playing = false;
             Debug.Log("AVPro Stop " + m_VideoPath);
         }
-
-        public bool IsPlaying() => playing;
     }
 }

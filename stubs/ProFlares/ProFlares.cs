@@ -14,12 +14,8 @@ public class ProFlareBatch : MonoBehaviour
 {
     public ProFlareAtlas _atlas;
 
-    /// The atlas the batch last rebuilt with.
-    public ProFlareAtlas builtAtlas { get; private set; }
-
     public void ForceRefresh()
     {
-        builtAtlas = _atlas;
         Debug.Log("ProFlareBatch atlas " + (_atlas ? _atlas.name : "none"));
     }
 }
