@@ -49,17 +49,6 @@ public class MediaTests
     }
 
     [Fact]
-    public void ArHeaderToggleTellsArIsForIPhoneAndIPad()
-    {
-        // ARkitManager's on/off have no caller, so the ARUI window is never made: only the header toggle is reachable.
-        using var server = new Server();
-        using var client = new Client(server.Port);
-        client.EnterWorld();
-        client.Send("click Header_is1_AR");
-        client.WaitTree("AR機能はiPhone iPadでのみ使用できます。");
-    }
-
-    [Fact]
     public void CaptureWritesScreenshotJpegAndRecording()
     {
         using var server = new Server();

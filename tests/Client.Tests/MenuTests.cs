@@ -211,7 +211,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void ArButtonShowsItsDialog()
+    public void ArButtonShowsItsDialog() // ARkitManager's on and off have no caller: on this platform the toggle only tells
     {
         using var server = new Server();
         using var client = new Client(server.Port);
