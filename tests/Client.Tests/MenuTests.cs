@@ -210,8 +210,9 @@ public class MenuTests
         WaitTreeGone(client, "^MainWindow_VRCanvas");
     }
 
+    // ARkitManager's on and off have no caller: on this platform the toggle only tells where AR runs.
     [Fact]
-    public void ArButtonShowsItsDialog() // ARkitManager's on and off have no caller: on this platform the toggle only tells
+    public void ArButtonShowsItsDialog()
     {
         using var server = new Server();
         using var client = new Client(server.Port);
