@@ -421,6 +421,7 @@ public class Main : MonoBehaviour
         if (logoutFlag)
         {
             Logout();
+            WindowController.AllCanvasDelete();
             ConnectTorraRex();
         }
     }

@@ -175,5 +175,14 @@ public class LoginTests
         client.Send("click LoginCenter_is3_Login");
         server.WaitFor(@"recv 2 .*""wid"":11\}");
         client.WaitFor("WorldCloud が見つかりました", 60);
+        // The world's windows of the first session are gone, so each menu item is found once.
+        client.Send("click profUI_is1_chatopen");
+        client.WaitTree(@"^\s+Chat$");
+        client.Send("type Chat_is3_ChatInput again");
+        client.Send("click Chat_is3_chatsend");
+        server.WaitFor(@"recv 32 .*""msg"":""again""");
+        var tree = client.Tree();
+        Assert.Equal(1, MenuTests.Count(tree, @"^MainWindowCanvas\b"));
+        Assert.Equal(1, MenuTests.Count(tree, @"^R_windowCanvas\b"));
     }
 }
