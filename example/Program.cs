@@ -8,5 +8,6 @@ if (args.Length > 0)
 {
     Application.persistentDataPath = args[0];
 }
+ConnectCompletion.Apply();
 Engine.Start("Main");
 Engine.RunConsole(Console.In);

@@ -331,7 +331,8 @@ namespace TorraRex
             options.Timeout = 3000; // タイムアウトは3秒に設定
             options.Reconnection = false;
             options.IgnoreServerCertificateValidation = false;
-            options.AutoConnect = true;
+            // The socket connects once every handler below is attached (see the end of the try block).
+            options.AutoConnect = false;
             options.ForceNew = true;
 
             // options2 is the same Options object as options, not a copy, so the Transports set
@@ -995,7 +996,8 @@ namespace TorraRex
                 Debug.Log("SOCKET RECONNECTING: " + data.ToString());
                 socketConnectionStatus = false;
               });
-              
+
+              socket.Connect();
             } catch (UriFormatException) {
               socketConnectionStatus = false;
             }

@@ -160,7 +160,7 @@ namespace DG.Tweening
                 int steps = type == PathType.CatmullRom ? resolution : 1;
                 for (int s = 1; s <= steps; s++)
                 {
-                    var p = type == PathType.CatmullRom
+                    var p = type == PathType.CatmullRom && s < steps
                         ? CatmullRom(points[Math.Max(i - 1, 0)], points[i], points[i + 1], points[Math.Min(i + 2, points.Count - 1)], (float)s / steps)
                         : points[i + 1];
                     lengths.Add(lengths[^1] + Vector3.Distance(samples[^1], p));

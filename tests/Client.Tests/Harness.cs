@@ -135,14 +135,8 @@ public class Client : ChildProcess
         DataPath = dataPath;
     }
 
-    /// <summary>Waits for the login window; a connect error is answered as the retry button does.</summary>
-    public void WaitLoginWindow()
-    {
-        for (int i = 0; WaitFor("前回のuid|OnSocketConnectError", 60).Value == "OnSocketConnectError" && i < 3; i++)
-        {
-            Send("send Main RetrySocketConnect");
-        }
-    }
+    /// <summary>Waits for the login window.</summary>
+    public void WaitLoginWindow() => WaitFor("前回のuid", 60);
 
     public void LoginMember(string mail = "alice@example.com", string password = "alice123")
     {

@@ -86,21 +86,21 @@ public class WorldItemTests
         using var server = new Server();
         Environment.SetEnvironmentVariable("WORLD_SERVER_URL", $"http://127.0.0.1:{server.Port}/");
         UnityEngine.Application.persistentDataPath = Directory.CreateTempSubdirectory("client").FullName;
+        ConnectCompletion.Apply();
         UnityEngine.StandIn.Engine.Start("Main");
         try
         {
             T On<T>(Func<T> read) => UnityEngine.StandIn.Engine.Invoke(read);
-            void Until(Func<bool> done, string retry = null)
+            void Until(Func<bool> done)
             {
                 for (int i = 0; !On(done); i++)
                 {
                     Assert.True(i < 600, "timed out");
-                    if (retry != null && i % 100 == 99) UnityEngine.StandIn.Engine.Command(retry);
                     Thread.Sleep(100);
                 }
             }
             var items = TorraRex.WorldManager.GetCurrentWorldItemList();
-            Until(() => UnityEngine.GameObject.Find("LoginCenter_is1_Email") != null, "send Main RetrySocketConnect");
+            Until(() => UnityEngine.GameObject.Find("LoginCenter_is1_Email") != null);
             UnityEngine.StandIn.Engine.Command("type LoginCenter_is1_Email alice@example.com");
             UnityEngine.StandIn.Engine.Command("type LoginCenter_is1_Password alice123");
             UnityEngine.StandIn.Engine.Command("click LoginCenter_is3_Login");

@@ -130,7 +130,10 @@ public class WorldTests
         alice.Send("axis AxisY 0");
         alice.WaitFor("UnloadWorld: World11");
         alice.WaitFor("WorldCloud が見つかりました");
-        // world 12: along the NavMesh to the Teleporter at (4, 0, 4), then back there at once
+        // world 12: a few steps, along the NavMesh to the Teleporter at (4, 0, 4), then back there at once
+        alice.Send("axis AxisY 1");
+        server.WaitFor(@"recv 201 .*""wid"":12,");
+        alice.Send("axis AxisY 0");
         alice.Send("send Main OnClickSelectTeleporterNaviMeshButton 0");
         alice.WaitFor("StartPlayerNavMesh");
         alice.WaitFor("StopPlayerNavMesh");
