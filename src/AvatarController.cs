@@ -438,11 +438,10 @@ namespace TorraRex
             {
                 //ワールドからみたX座標、Y座標、Z座標を計算
                 var t = avatarObj.transform;
-                var localPos = t.localPosition;
 
-                float x = t.TransformPoint(localPos).x;
-                float y = t.TransformPoint(localPos).y;
-                float z = t.TransformPoint(localPos).z;
+                float x = t.position.x;
+                float y = t.position.y;
+                float z = t.position.z;
 
                 CommunicationManager.instance.SavePosition(uid, worldId, x, y, z);
             }
@@ -534,7 +533,11 @@ namespace TorraRex
                 PlayerWalkAnimation(1);
 
                 //移動
-                float totalTimeToReachCorners = Vector2.Distance(path.corners[0], path.corners[path.corners.Length - 1]);
+                float totalTimeToReachCorners = 0;
+                for (int i = 1; i < path.corners.Length; i++)
+                {
+                    totalTimeToReachCorners += Vector3.Distance(path.corners[i - 1], path.corners[i]);
+                }
                 player.transform.DOPath(
                     path.corners,
                     totalTimeToReachCorners,
@@ -803,6 +806,12 @@ namespace TorraRex
                 int worldId = WorldManager.GetCurrentWorldId();
                 String currentAnimation = AvatarManager.GetCurrentAvatarAnimation(uid);
 
+                // A jump keeps its animation until PlayerJumpAnimation sends "Stand" on landing.
+                if (currentAnimation == "Jump")
+                {
+                    return;
+                }
+
                 //値が0に近かったら動かないアニメ
                 if (value < 0.1f)
                 {
@@ -840,22 +849,22 @@ namespace TorraRex
                 int worldId = WorldManager.GetCurrentWorldId();
                 String currentAnimation = AvatarManager.GetCurrentAvatarAnimation(uid);
 
-                // The names sent look swapped against the flag: true sends "Stand" and false sends
-                // "Jump". PlayAnimation maps those names onto the Animator parameters.
+                // A jump start (true) sends "Jump" and the landing (false) sends "Stand".
+                // PlayAnimation maps those names onto the Animator parameters.
                 if (flag)
-                {
-                    if (currentAnimation != "Stand")
-                    {
-                        AvatarManager.SetCurrentAvatarAnimation(uid, "Stand");
-                        CommunicationManager.instance.SendAnime(worldId, "Stand");
-                    }
-                }
-                else
                 {
                     if (currentAnimation != "Jump")
                     {
                         AvatarManager.SetCurrentAvatarAnimation(uid, "Jump");
                         CommunicationManager.instance.SendAnime(worldId, "Jump");
+                    }
+                }
+                else
+                {
+                    if (currentAnimation != "Stand")
+                    {
+                        AvatarManager.SetCurrentAvatarAnimation(uid, "Stand");
+                        CommunicationManager.instance.SendAnime(worldId, "Stand");
                     }
                 }
             }
@@ -980,6 +989,8 @@ namespace TorraRex
             CommunicationManager.instance.SendChangeAvatar(worldId, aid);
 
             this.SpawnPlayerAvatar(aid, true);
+            // DeSpawnPlayerAvatar turned gravity off.
+            player.GetComponent<Rigidbody>().useGravity = true;
         }
 
         /// <summary>

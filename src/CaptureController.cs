@@ -70,13 +70,13 @@ namespace TorraRex
         {
             System.DateTime dt = System.DateTime.Now;
             string year = dt.Year.ToString();
-            string month = dt.Month.ToString();
-            string day = dt.Day.ToString();
-            string hour = dt.Hour.ToString();
-            string minute = dt.Minute.ToString();
-            string second = dt.Second.ToString();
-            // Fields are not zero-padded. Example: 2024-01-02 03:04:05 gives "2024123045", and
-            // different times can give the same name.
+            string month = dt.Month.ToString("00");
+            string day = dt.Day.ToString("00");
+            string hour = dt.Hour.ToString("00");
+            string minute = dt.Minute.ToString("00");
+            string second = dt.Second.ToString("00");
+            // Fields are zero-padded. Example: 2024-01-02 03:04:05 gives "20240102030405", so
+            // different times give different names.
             string time = year + month + day + hour + minute + second;
 
             fileName = "TORRAREX-" + time;

@@ -2027,12 +2027,12 @@ namespace TorraRex
         }
 
         /// <summary>
-        /// Emit is public and uses socket with no null check. Calling it after Close throws, and
-        /// the payload, token included, is logged first.
+        /// Emit is public and uses socket with no null check. Calling it after Close throws. Only
+        /// the command is logged, since payloads carry the token and, on login, the password.
         /// </summary>
         public void Emit(string command, string json)
         {
-            Debug.Log(json.ToString());
+            Debug.Log(command);
             socket.Emit(command, json);
         }
 

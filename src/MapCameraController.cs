@@ -16,15 +16,14 @@ namespace TorraRex
                 Vector3 vec = new Vector3(0, v, 0);
                 vec = transform.TransformDirection(vec);
                 vec *= 10.0f;
-                // fixedDeltaTime is used inside Update, so the speed of 10 units per second
-                // depends on the frame rate.
-                transform.localPosition += vec * Time.fixedDeltaTime;
+                // 10 units per second at any frame rate.
+                transform.localPosition += vec * Time.deltaTime;
 
                 float h = Input.GetAxis("Horizontal");
                 vec = new Vector3(h, 0, 0);
                 vec = transform.TransformDirection(vec);
                 vec *= 10.0f;
-                transform.localPosition += vec * Time.fixedDeltaTime;
+                transform.localPosition += vec * Time.deltaTime;
             }
         }
     }

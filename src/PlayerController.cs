@@ -79,12 +79,15 @@ namespace TorraRex
                 AllCanvas.transform.parent = transform;
 
                 // Re-finds the avatar by UID and pins it 0.15 behind the body whenever it is
-                // missing or has drifted; the Find result is used without a null check.
+                // missing or has drifted; while it is still loading there is none to pin.
                 if (avatar == null || avatar.transform.localPosition != new Vector3(0f, 0f, -0.15f))
                 {
                     Debug.Log("InAvatarPos");
                     var _avatar = transform.Find(uid);
-                    _avatar.transform.localPosition = new Vector3(0f,0f,-0.15f);
+                    if (_avatar != null)
+                    {
+                        _avatar.transform.localPosition = new Vector3(0f,0f,-0.15f);
+                    }
                     avatar = _avatar;
                 }
 
@@ -129,7 +132,10 @@ namespace TorraRex
                     {
                         Debug.Log("InAvatarPos");
                         var _avatar = transform.Find(uid);
-                        _avatar.transform.localPosition = new Vector3(0f, 0f, -0.15f);
+                        if (_avatar != null)
+                        {
+                            _avatar.transform.localPosition = new Vector3(0f, 0f, -0.15f);
+                        }
                         avatar = _avatar;
                     }
                 }
@@ -216,10 +222,10 @@ namespace TorraRex
                 AvatarController.Instance.PlayerJumpAnimation(true);
                 jumpFlag = true;
 
-                // Waits until vertical velocity is exactly zero, checked each Update; this
-                // normally means landing but also holds at the top of the arc, and the wait has no
-                // cancel token.
-                await UniTask.WaitUntil(() => { return playerRigidBody.velocity.y == 0; },
+                // Waits until vertical velocity is about zero, checked each Update; this normally
+                // means landing, also on a slope where it never becomes exactly zero, but can also
+                // hold at the top of the arc, and the wait has no cancel token.
+                await UniTask.WaitUntil(() => { return Mathf.Abs(playerRigidBody.velocity.y) < 0.01f; },
                     PlayerLoopTiming.Update, default(CancellationToken));
                 AvatarController.Instance.PlayerJumpAnimation(false);
                 jumpFlag = false;
@@ -243,9 +249,8 @@ namespace TorraRex
         {
             RaycastHit[] hits;
             Ray ray = Camera.main.ScreenPointToRay(position);
-            // Masks out the layer index itself, not a bit mask from that index, before the
-            // 100-unit raycast.
-            var mask = ~LayerMask.NameToLayer("Floor");
+            // Only the Floor layer is hit by the 100-unit raycast.
+            var mask = 1 << LayerMask.NameToLayer("Floor");
             hits = Physics.RaycastAll(ray.origin, ray.direction, 100f, mask);
 
             if (hits.Length == 0)  //レイヤー上に当たるパネルが１つもない

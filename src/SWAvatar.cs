@@ -53,7 +53,8 @@ namespace TorraRex
             nameText.text = userName;
             Button button = transform.Find("Canvas/Button").GetComponent<Button>();
             // Clicking the name tag button requests this user's profile data and shows the prof
-            // and profUI blocks.
+            // and profUI blocks. The listener of an earlier enable is removed first.
+            button.onClick.RemoveAllListeners();
             button.onClick.AddListener(() =>
             {
                 Debug.Log("button.onClick.AddListener");

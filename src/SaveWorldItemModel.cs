@@ -34,7 +34,7 @@ namespace TorraRex
         [JsonProperty("iid")]
         public int Iid { get; set; }
 
-        [JsonProperty("1")]
+        [JsonProperty("q")]
         public int Q { get; set; }
 
         /// <summary>

@@ -38,7 +38,8 @@ namespace TorraRex
                 {
                     string data = PlayerPrefs.GetString(PLAYER_PREFS_ACCOUNT_KEY, "");
 
-                    Debug.Log("LoadPlayerPrefs: " + data);
+                    // The entry holds saved passwords, so only the key is logged.
+                    Debug.Log("LoadPlayerPrefs: " + PLAYER_PREFS_ACCOUNT_KEY);
 
                     if (data != null)
                     {
@@ -46,7 +47,7 @@ namespace TorraRex
                     }
 
                     string json = JsonUtility.ToJson(settingModel);
-                    Debug.Log(json);
+                    Debug.Log(filepath);
 
                     StreamWriter writer;
                     writer = new StreamWriter(filepath, false, System.Text.Encoding.GetEncoding("UTF-8"));
@@ -66,7 +67,7 @@ namespace TorraRex
                 StreamReader streamReader = new StreamReader(filepath,Encoding.GetEncoding("UTF-8"));
                 string arg = streamReader.ReadToEnd();
 
-                Debug.Log(arg);
+                Debug.Log(filepath);
 
                 streamReader.Close();
                 settingModel = JsonUtility.FromJson<SettingModel>(arg);
@@ -88,7 +89,8 @@ namespace TorraRex
             settingModel = setting;
 
             string json = JsonUtility.ToJson(settingModel);
-            Debug.Log(json);
+            // The json holds saved passwords, so it is not logged.
+            Debug.Log("SaveSetting");
 
             StreamWriter writer;
             writer = new StreamWriter(Application.persistentDataPath + "/setting.json", false);

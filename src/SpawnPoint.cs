@@ -7,7 +7,7 @@ namespace TorraRex
     /// </summary>
     public class SpawnPoint : MonoBehaviour
     {
-        public Vector3 GetSpawnPointPosition() => transform.localPosition;
+        public Vector3 GetSpawnPointPosition() => transform.position;
 
         public Quaternion GetSpawnPointRotation() => transform.rotation;
     }

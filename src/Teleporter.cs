@@ -25,7 +25,7 @@ namespace TorraRex
 
         public string GetTeleporterName() => teleporterName;
 
-        public Vector3 GetTeleporterPosition() => transform.localPosition;
+        public Vector3 GetTeleporterPosition() => transform.position;
 
         public Quaternion GetTeleporterRotation() => transform.rotation;
     }

@@ -235,8 +235,8 @@ namespace TorraRex
             string text = inputField.text;
             int WorldID = WorldManager.GetCurrentWorldId();
 
-            // Only null is filtered out, so an empty string is still sent.
-            if (text != null)
+            // An empty input sends nothing.
+            if (!string.IsNullOrEmpty(text))
             {
                 ChatManager.instance.SendChatMessage(WorldID, text);
 

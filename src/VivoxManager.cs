@@ -39,8 +39,8 @@ namespace TorraRex
         private ILoginSession loginSession;     // ログインチャットチャンネルセッション
 
         /// <summary>
-        /// Keyed by channel id; ConnectChannel adds with Add, so connecting to the same world id
-        /// twice without leaving throws on the duplicate key.
+        /// Keyed by channel id; ConnectChannel sets the entry, so connecting to the same world id
+        /// again, e.g. after a failed connect, replaces it.
         /// </summary>
         private Dictionary<ChannelId, IChannelSession> channelSessionList;  // ワールドチャンネルセッションのリスト
         private ChannelId worldChannelId;   // ワールドチャンネルのID
@@ -51,7 +51,7 @@ namespace TorraRex
         private bool channel3D;           // 3D音声の使用フラグ
         /// <summary>
         /// Starts at 0, so the first position tick fires on the first frame after joining, and
-        /// later ticks catch up one per frame if time has run ahead.
+        /// the next ones 0.3 s after the one before.
         /// </summary>
         private float _nextPosUpdate;
 
@@ -77,15 +77,13 @@ namespace TorraRex
             // ワールドの入室が完了していて、3D音声が有効な場合は音声情報を更新
             if (loginFlag && roominFlag && channel3D)
             {
-                // Ticks are spaced by adding 0.3 s to the previous target, not to Time.time; after
-                // joining at Time.time 12.0 the first few frames each fire until the target passes
-                // 12.0.
+                // Ticks are spaced 0.3 s from the last one.
                 if(Time.time > _nextPosUpdate)
                 {
                     // Throws if nothing has subscribed to the position event while a 3D channel is
                     // joined.
                     OnUpdate3DPositionEventHandler();
-                    _nextPosUpdate += 0.3f;
+                    _nextPosUpdate = Time.time + 0.3f;
                 }
             }
         }
@@ -155,8 +153,8 @@ namespace TorraRex
                         case LoginState.LoggedOut:
                             Debug.Log("■■　LoggedOut");
                             loginFlag = false;
-                            // LogOut unsubscribes and OnLoggedOut uninitializes the client, so a
-                            // new login after this needs a client that is initialized again.
+                            // LogOut unsubscribes and OnLoggedOut uninitializes the client and
+                            // initializes it again, so a new login after this finds it ready.
                             OnLoggedOut();
                             break;
                         case LoginState.LoggingOut:
@@ -189,6 +187,7 @@ namespace TorraRex
             if (_client != null)
             {
                 _client.Uninitialize();
+                _client.Initialize(new VivoxConfig());
             }
         }
 
@@ -207,7 +206,7 @@ namespace TorraRex
                 channel3D = true;
                 IChannelSession channelSession = loginSession.GetChannelSession(worldChannelId);
 
-                channelSessionList.Add(worldChannelId, channelSession);
+                channelSessionList[worldChannelId] = channelSession;
 
                 // subscribe to text & audio event handlers
                 channelSession.PropertyChanged += SourceOnChannelPropertyChanged;

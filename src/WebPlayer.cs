@@ -34,12 +34,12 @@ namespace TorraRex
         void OnDrawGizmos()
         {
             Gizmos.color = new Color(1.0f, 1.0f, 1.0f, 0.7f);
-            Vector3 pos = transform.localPosition;
+            Vector3 pos = transform.position;
             pos.y += 0.5f;
             Gizmos.DrawCube(pos, new Vector3(1f, 1f, 0.01f));
             Gizmos.color = new Color(1.0f, 0.0f, 0.0f, 0.7f);
             var renderDirection = transform.TransformDirection(Vector3.forward) * 2;
-            Gizmos.DrawRay(transform.localPosition, renderDirection);
+            Gizmos.DrawRay(transform.position, renderDirection);
         }
 
     }

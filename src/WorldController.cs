@@ -62,8 +62,9 @@ namespace TorraRex
     public void LoginWorld(int wid)
     {
       WorldManager.LoginWorld(wid);
-      // The join and leave queues are emptied on every login so events from the previous world are
-      // not replayed into the new one.
+      // The join and leave queues are emptied and the list flag cleared on every login so events
+      // from the previous world are not replayed into the new one, and new ones wait for its list.
+      this.isCompleteGetWorldUserList = false;
       this.addUserQueueList.Clear();
       this.removeUserQueueList.Clear();
       // The static events are invoked without a null check, so at least one subscriber must be

@@ -27,6 +27,7 @@ namespace TorraRex
                 info.position = teleporter.GetTeleporterPosition();
                 info.rotation = teleporter.GetTeleporterRotation();
                 info.teleporter = teleporter;
+                info.gameObject = teleporter.gameObject;
 
                 // Adds a WorldTeleport on every call, so searching the same scene twice stacks
                 // components.
@@ -43,7 +44,7 @@ namespace TorraRex
         {
             foreach (WorldTeleporterInfo info in worldTeleportInfoList)
             {
-                // Destroys the info object's gameObject, then empties the list.
+                // Destroys the teleporter's gameObject, then empties the list.
                 Destroy(info.gameObject);
             }
 

@@ -12,7 +12,7 @@ namespace TorraRex
 
         public int GetNextWorldNo() => nextWorldNo;
 
-        public Vector3 GetTeleporterPosition() => transform.localPosition;
+        public Vector3 GetTeleporterPosition() => transform.position;
 
         public Quaternion GetTeleporterRotation() => transform.rotation;
     }

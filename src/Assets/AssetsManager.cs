@@ -108,24 +108,32 @@ namespace TorraRex.Assets
             {
                 Debug.Log("assetspath.Count == 1");
 
-                unityWebRequest = null;
-                unityWebRequest = UnityWebRequestAssetBundle.GetAssetBundle("file://" + assetspath[0]);
-                asyncOperation = unityWebRequest.SendWebRequest();
+                try
+                {
+                    unityWebRequest = null;
+                    unityWebRequest = UnityWebRequestAssetBundle.GetAssetBundle("file://" + assetspath[0]);
+                    asyncOperation = unityWebRequest.SendWebRequest();
 
-                // The progress subscription ends on the first frame where the operation is done,
-                // so the last reported value may be below 1.
-                asyncOperation
-                    .ObserveEveryValueChanged(x => x.progress).TakeUntil(Observable.EveryUpdate().Where(_ => asyncOperation.isDone))
-                    .Subscribe(x => assetsRequestprogress = x);
+                    // The progress subscription ends on the first frame where the operation is done,
+                    // so the last reported value may be below 1.
+                    asyncOperation
+                        .ObserveEveryValueChanged(x => x.progress).TakeUntil(Observable.EveryUpdate().Where(_ => asyncOperation.isDone))
+                        .Subscribe(x => assetsRequestprogress = x);
 
-                await UniTask.WaitUntil(() => asyncOperation.isDone);
+                    await UniTask.WaitUntil(() => asyncOperation.isDone);
 
-                AssetBundle assets = DownloadHandlerAssetBundle.GetContent(unityWebRequest);
+                    AssetBundle assets = DownloadHandlerAssetBundle.GetContent(unityWebRequest);
 
-                // No try/catch surrounds this load, so an exception here leaves the id at the head
-                // of the queue.
-                oderlist.RemoveAt(0);
-                return assets;
+                    oderlist.RemoveAt(0);
+                    return assets;
+                }
+                catch (System.Exception)
+                {
+                    // An exception here must also remove the head id, or later loads would wait
+                    // forever.
+                    oderlist.RemoveAt(0);
+                    throw;
+                }
             }
             oderlist.RemoveAt(0);
             return null;
@@ -141,17 +149,30 @@ namespace TorraRex.Assets
             oderlist.Add(id);
             await UniTask.WaitUntil(() => oderlist[0] == id);
 
-            string path = Application.persistentDataPath + "/zip/avatar_1_d1_win_casualman1/casualman1";
+            // The constructor copies the defaults into the app-name folder.
+            string appname = "https://worldhub.example".Replace("https://", "");
+            appname = appname.Replace(".", "");
+            string path = Application.persistentDataPath + "/" + appname + "/zip/avatar_1_d1_win_casualman1/casualman1";
             Debug.Log("path: " + path);
-            var unityWebRequest = UnityWebRequestAssetBundle.GetAssetBundle("file://" + path);
-            await unityWebRequest.SendWebRequest();
+            try
+            {
+                var unityWebRequest = UnityWebRequestAssetBundle.GetAssetBundle("file://" + path);
+                await unityWebRequest.SendWebRequest();
 
-            var assets = DownloadHandlerAssetBundle.GetContent(unityWebRequest);
+                var assets = DownloadHandlerAssetBundle.GetContent(unityWebRequest);
 
-            Debug.Log("assetbundle: " + assets);
-            oderlist.RemoveAt(0);
-            flg = true;
-            return assets;
+                Debug.Log("assetbundle: " + assets);
+                oderlist.RemoveAt(0);
+                flg = true;
+                return assets;
+            }
+            catch (System.Exception)
+            {
+                // Every exit must remove the head id, or all later queued loads would wait forever.
+                oderlist.RemoveAt(0);
+                flg = true;
+                throw;
+            }
         }
 
         //AssetsのStreamingAssetsフォルダからPersistentDataPathフォルダへコピーする
@@ -170,14 +191,14 @@ namespace TorraRex.Assets
             //ファイルのコピー
             foreach (FileInfo fileInfo in sourceDirectory.GetFiles())
             {
-                // A backslash is used as the separator, and existing files are overwritten.
-                fileInfo.CopyTo(destinationDirectory.FullName + @"\" + fileInfo.Name, true);
+                // Existing files are overwritten.
+                fileInfo.CopyTo(Path.Combine(destinationDirectory.FullName, fileInfo.Name), true);
             }
 
             //ディレクトリのコピー（再帰を使う）
             foreach (DirectoryInfo directoryInfo in sourceDirectory.GetDirectories())
             {
-                DirectoryCopy(directoryInfo.FullName, destinationDirectory.FullName + @"\" + directoryInfo.Name);
+                DirectoryCopy(directoryInfo.FullName, Path.Combine(destinationDirectory.FullName, directoryInfo.Name));
             }
         }
 

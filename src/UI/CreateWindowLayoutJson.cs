@@ -97,11 +97,11 @@ namespace TorraRex.UI
                     a.title = c.text;
                 }
 
-                // A name ending in ")" loses its last four characters, e.g. "Button (1)" becomes
-                // "Button".
+                // A name ending in ")" loses its duplicate suffix, e.g. "Button (1)" or
+                // "Button (12)" becomes "Button".
                 if (id.type.name.EndsWith(")"))
                 {
-                    a.type = id.type.name.Remove(id.type.name.Length - 4);
+                    a.type = System.Text.RegularExpressions.Regex.Replace(id.type.name, @" \(\d+\)$", "");
                 }
                 else
                 {

@@ -13,15 +13,19 @@ namespace TorraRex.UI
     public class UIMethodsController : MonoBehaviour
     {
         /// <summary>
-        /// Shared registry of every button action, looked up by processName. It is static, so each
-        /// Awake of this component appends another full set and a name then resolves to several
-        /// entries.
+        /// Shared registry of every button action, looked up by processName. It is static; each
+        /// Awake of this component fills it anew.
         /// </summary>
         public static List<ItemData> processes =new List<ItemData>();
+        /// <summary>
+        /// The timeline's web view, replaced on each press of the timeline button.
+        /// </summary>
+        private CanvasWebViewPrefab timelineWebView;
         private void Awake()
         {
             // The registry has to be filled before any button looks up its action, so registration
-            // happens in Awake rather than Start.
+            // happens in Awake rather than Start. The set of an earlier load of the scene is dropped.
+            processes.Clear();
             SetProcessList();
         }
         /// <summary>
@@ -231,10 +235,9 @@ namespace TorraRex.UI
                 Debug.Log("AS_R_is1_right");
                 var count = WindowManager.Getitem("AS_R_is1_count").GetComponent<ItemData>().num;
                 Debug.Log("AvatarSelectManager.imageInfos.Count"+AvatarSelectManager.imageInfos.Count / 6);
-                // With 6 avatars per page, 13 images give 13/6+1 = 3 pages, so right moves only
-                // while count is under 3. An exact multiple such as 12 still allows one extra page
-                // (12/6+1 = 3).
-                if (AvatarSelectManager.imageInfos.Count / 6 + 1 > count)
+                // With 6 avatars per page, 13 images give (13+5)/6 = 3 pages, so right moves only
+                // while count is under 3; 12 images give 2 pages.
+                if ((AvatarSelectManager.imageInfos.Count + 5) / 6 > count)
                 {
                     WindowController.AvatarSelectPageChange(AvatarSelectManager.imageInfos, count + 1);
                     WindowManager.Getitem("AS_R_is1_count").GetComponent<ItemData>().num = count + 1;
@@ -345,9 +348,8 @@ namespace TorraRex.UI
                 var chatInput = WindowManager.Getitem("Chat_is3_ChatInput").GetComponent<InputField>();
                 var message = chatInput.text;
                 var worldId = WorldManager.GetCurrentWorldId();
-                // InputField text is normally an empty string rather than null, so an empty
-                // message still gets sent.
-                if (message != null)
+                // InputField text is an empty string rather than null when nothing is typed.
+                if (!string.IsNullOrEmpty(message))
                 {
                     ChatManager.Instance.SendChatMessage(worldId,message);
                     chatInput.text = "";
@@ -712,9 +714,13 @@ namespace TorraRex.UI
             TimelineButton.processName = "Main_is0_timeline";
             TimelineButton.methods.Add(async item =>
             {
-                // Each press creates another web view under MainWindowCanvas. None is reused or
-                // removed here.
+                // Each press creates a new web view under MainWindowCanvas in place of the last one.
+                if (timelineWebView != null)
+                {
+                    Destroy(timelineWebView.gameObject);
+                }
                 var web = CanvasWebViewPrefab.Instantiate();
+                timelineWebView = web;
                 web.InitialUrl = "https://pinterest.com";
                 web.transform.parent = GameObject.Find("MainWindowCanvas").transform;
                 // LoadUrl is called in Initialized because WebView is not available before

@@ -59,7 +59,16 @@ namespace TorraRex.Zip
             //ローカルファイルの更新日時をとる
             DateTime localDateTime = Directory.GetCreationTime(path + "/" + zipname);
 
-            return await GetUnZipFilePathAsync(url, localDateTime);
+            try
+            {
+                return await GetUnZipFilePathAsync(url, localDateTime);
+            }
+            catch (Exception)
+            {
+                // A failed copy, write or unpacking leaves the id queued; later requests would wait forever.
+                oderlist.Remove(id);
+                throw;
+            }
 
         }
 
@@ -74,7 +83,16 @@ namespace TorraRex.Zip
             var id = Guid.NewGuid().ToString();
             oderlist.Add(id);
             await UniTask.WaitUntil(() => oderlist[0] == id);
-            return await GetUnZipFilePathAsync(url, dateTime);
+            try
+            {
+                return await GetUnZipFilePathAsync(url, dateTime);
+            }
+            catch (Exception)
+            {
+                // A failed copy, write or unpacking leaves the id queued; later requests would wait forever.
+                oderlist.Remove(id);
+                throw;
+            }
 
         }
 
@@ -303,13 +321,12 @@ namespace TorraRex.Zip
 
             foreach (FileInfo fileSys in cDir.GetFiles())
             {
-                // Joined with a backslash, not Path.Combine.
-                fileSys.CopyTo(mDir.FullName + @"\" + fileSys.Name, true);
+                fileSys.CopyTo(Path.Combine(mDir.FullName, fileSys.Name), true);
             }
 
             foreach (DirectoryInfo subDir in cDir.GetDirectories())
             {
-                DirectoryCopy(subDir.FullName, mDir.FullName + @"\" + subDir.Name);
+                DirectoryCopy(subDir.FullName, Path.Combine(mDir.FullName, subDir.Name));
             }
         }
 

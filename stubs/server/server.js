@@ -216,7 +216,7 @@ const H = {
     55: (s, r) => send(s, '155', { rows: kvRows('global', 0, r) }),
     56: (s, r) => { kvDelete('global', 0, r); send(s, '156', ack(r, 'deleted')); },
     57: (s, r) => {
-        if (!items.has(r.iid)) return send(s, '157', { type: 1, msg: `unknown item ${r.iid}`, q: r.q || r['1'] || 0 });
+        if (!items.has(r.iid)) return send(s, '157', { type: 1, msg: `unknown item ${r.iid}`, q: r.q || 0 });
         const wi = placeItem(r.wid, r);
         send(s, '157', { ...ack({ q: wi.wiid }, 'saved'), wid: r.wid, ...worldItemRow(wi) }); // q: the new wiid
     },

@@ -69,6 +69,13 @@ public class ChildProcess : IDisposable
         }
     }
 
+    /// <summary>The matches in every line printed so far, in order.</summary>
+    public List<Match> Printed(string pattern)
+    {
+        var re = new Regex(pattern);
+        lock (lines) return lines.Select(l => re.Match(l)).Where(m => m.Success).ToList();
+    }
+
     public void Send(string line) { process.StandardInput.WriteLine(line); process.StandardInput.Flush(); }
 
     /// <summary>The console's `tree`: the open windows, one object a line.</summary>

@@ -27,10 +27,12 @@ public class LoginTests
             server.WaitFor(@"recv 11 .*""uid"":1\}");
             Assert.False(client.Active("LoginScreen"));
             FileHas(client, "setting.json", @"{""id"":""alice@example.com"",""password"":""alice123"",""selected"":true}");
+            Assert.Empty(client.Printed("alice123")); // neither the login request nor the saved settings are logged
         }
         using (var client = new Client(server.Port, data))
         {
             client.WaitLoginWindow();
+            Assert.Empty(client.Printed("alice123")); // nor the settings read at the start (the window shows them)
             client.WaitTree(@"LoginCenter_is1_Email \[input ""alice@example.com""\]");
             Assert.Contains(client.Tree(), l => l.Contains(@"LoginCenter_is1_Password [input ""alice123""]"));
             client.Send("click LoginCenter_is2_loginHold");

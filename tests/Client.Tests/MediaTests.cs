@@ -46,6 +46,9 @@ public class MediaTests
         client.Send("click Main_is0_timeline");
         client.WaitFor("WebView LoadUrl https://pinterest.com");
         client.WaitTree("^  CanvasWebViewPrefab$");
+        client.Send("click Main_is0_timeline"); // a second press replaces the view
+        client.WaitFor("WebView LoadUrl https://pinterest.com");
+        Assert.Single(client.Tree(), l => l == "  CanvasWebViewPrefab");
     }
 
     [Fact]

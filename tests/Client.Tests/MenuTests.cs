@@ -186,6 +186,9 @@ public class MenuTests
         server.WaitFor(@"recv 201 .*""z"":[1-9]");
         client.Send("axis LThumbstickY 0");
         Assert.False(client.Sees("NullReferenceException", 1)); // the avatar is found by the logged-in uid
+        client.Send("send Main ChangePlayerAvatar d3"); // while the new model loads there is no avatar to pin
+        client.WaitFor("Avatarprefab: businessman1");
+        Assert.Empty(client.Printed("NullReferenceException"));
         client.Send("button Y"); // the Y button hides the menu and shows it again
         Until(() => client.Tree().SequenceEqual(new[] { "tree: no ALLCanvas" }));
         client.Send("button Y");
@@ -208,6 +211,11 @@ public class MenuTests
         client.WaitFor("XR を停止しました");
         client.WaitTree(@"Header_is1_VR \[off\]");
         WaitTreeGone(client, "^MainWindow_VRCanvas");
+        // the avatar stays pinned 0.15 behind the player, facing +z: that is where its position is saved
+        client.Send("send Main OnClickLeaveRoomButton");
+        var saved = float.Parse(server.WaitFor(@"recv 207 .*""z"":([-\d.]+)").Groups[1].Value);
+        var last = float.Parse(server.Printed(@"recv 201 .*""z"":([-\d.]+)").Last().Groups[1].Value);
+        Assert.Equal(last - 0.15f, saved, 0.001f);
     }
 
     // ARkitManager's on and off have no caller: on this platform the toggle only tells where AR runs.

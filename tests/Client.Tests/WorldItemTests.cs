@@ -61,9 +61,9 @@ public class WorldItemTests
         client.WaitTree(@"^\s+2$");
         client.Send("click 2");
         MenuTests.WaitTreeGone(client, "^ItemSelectCanvas");
-        client.Send("mouse 1400 300");
-        var saved = server.WaitFor(@"recv 57 .*""iid"":2,""x"":([\d.]+),""y"":0,""z"":([\d.]+)");
-        Assert.True(float.Parse(saved.Groups[1].Value) > 1 && float.Parse(saved.Groups[2].Value) > 1); // right of and ahead of the player
+        client.Send("mouse 960 300"); // the ray meets the player's box first: only the Floor layer counts
+        var saved = server.WaitFor(@"recv 57 .*""iid"":2,""q"":0,""x"":0,""y"":0,""z"":([\d.]+)");
+        Assert.True(float.Parse(saved.Groups[1].Value) > 1); // on the floor ahead of the player
         server.WaitFor(@"send 157 to 1 .*""q"":2,");
         Assert.False(client.Sees("Exception in", 2)); // the reply handed on to WorldManager
         client.Send("mouse 1400 300"); // one item a choice: the next click only walks

@@ -89,10 +89,11 @@ public class WorldTests
         server.WaitFor(@"recv 201 .*""uid"":1,.*""x"":0,""y"":0,""z"":0\.");
         alice.Send("axis AxisY 0");
         alice.Send("button Jump");
-        server.WaitFor(@"recv 201 .*""uid"":1,.*""y"":[01]\.\d*[1-9]"); // in the air
-        server.WaitFor(@"recv 33 .*""text"":""Jump"""); // sent on landing
+        server.WaitFor(@"recv 33 .*""text"":""Jump"""); // sent as the jump starts
         server.WaitFor(@"send 133 to 2 .*""from_uid"":1,""text"":""Jump""");
         bob.WaitFor("CMD_RECEIVE_ANIME");
+        server.WaitFor(@"recv 201 .*""uid"":1,.*""y"":[01]\.\d*[1-9]"); // in the air
+        server.WaitFor(@"recv 33 .*""uid"":1,.*""text"":""Stand"""); // sent on landing
     }
 
     [Fact]
@@ -113,6 +114,9 @@ public class WorldTests
         alice.WaitFor("アバター変更！2 - d3");
         alice.WaitFor("Avatarprefab: businessman1");
         bob.WaitFor("Avatarprefab: businessman1");
+        bob.Send("button Jump"); // gravity is back after the change: the player lands
+        server.WaitFor(@"recv 33 .*""uid"":2,.*""text"":""Jump""");
+        server.WaitFor(@"recv 33 .*""uid"":2,.*""text"":""Stand""");
     }
 
     [Fact]
@@ -130,19 +134,21 @@ public class WorldTests
         alice.Send("axis AxisY 0");
         alice.WaitFor("UnloadWorld: World11");
         alice.WaitFor("WorldCloud が見つかりました");
-        // world 12: a few steps, along the NavMesh to the Teleporter at (4, 0, 4), then back there at once
+        // world 12: a few steps, along the NavMesh to the Teleporter at (0, 0, 8) (at (0, 0, 4) in a group at
+        // (0, 0, 4)), a unit a second, then back there at once
         alice.Send("axis AxisY 1");
         server.WaitFor(@"recv 201 .*""wid"":12,");
         alice.Send("axis AxisY 0");
         alice.Send("send Main OnClickSelectTeleporterNaviMeshButton 0");
         alice.WaitFor("StartPlayerNavMesh");
+        alice.WaitFor(@"Vivox 3D position 12 .* listener \(0\.00, 0\.00, [4-7]\."); // on the way
         alice.WaitFor("StopPlayerNavMesh");
-        server.WaitFor(@"recv 201 .*""wid"":12,""x"":4,""y"":0,""z"":4}");
+        server.WaitFor(@"recv 201 .*""wid"":12,""x"":0,""y"":0,""z"":8}");
         alice.Send("axis AxisY 1");
-        server.WaitFor(@"recv 201 .*""wid"":12,""x"":(?!4,)");
+        server.WaitFor(@"recv 201 .*""wid"":12,(?!""x"":0,""y"":0,""z"":8})");
         alice.Send("axis AxisY 0");
         alice.Send("send Main OnClickSelectTeleporterInstantlyButton 0");
-        server.WaitFor(@"recv 201 .*""wid"":12,""x"":4,""y"":0,""z"":4}");
+        server.WaitFor(@"recv 201 .*""wid"":12,""x"":0,""y"":0,""z"":8}");
     }
 
     [Fact]
@@ -182,6 +188,9 @@ public class WorldTests
             data = first.DataPath;
         }
         Assert.NotEmpty(Directory.GetFiles(data, "World11", SearchOption.AllDirectories));
+        // the defaults from StreamingAssets/zip are seeded under their own names
+        Assert.True(File.Exists(Path.Combine(data, "filesexample", "zip", ".keep")));
+        Assert.True(File.Exists(Path.Combine(data, "worldhubexample", "zip", ".keep")));
         using var again = new Client(server.Port, data);
         again.LoginMember();
         again.WaitFor("zipdataCache/"); // the world

@@ -69,7 +69,7 @@ namespace UnityEngine.StandIn
 
         static GameObject Node(JObject node, Transform parent, List<(Component, JObject)> pending)
         {
-            var go = new GameObject((string)node["name"] ?? "GameObject", true) { selfActive = (bool?)node["active"] ?? true };
+            var go = new GameObject((string)node["name"] ?? "GameObject", true) { selfActive = (bool?)node["active"] ?? true, layer = (int?)node["layer"] ?? 0 };
             var t = go.transform;
             if (parent != null)
             {
