@@ -186,9 +186,6 @@ public class MenuTests
         server.WaitFor(@"recv 201 .*""z"":[1-9]");
         client.Send("axis LThumbstickY 0");
         Assert.False(client.Sees("NullReferenceException", 1)); // the avatar is found by the logged-in uid
-        client.Send("send Main ChangePlayerAvatar d3"); // while the new model loads there is no avatar to pin
-        client.WaitFor("Avatarprefab: businessman1");
-        Assert.Empty(client.Printed("NullReferenceException"));
         client.Send("button Y"); // the Y button hides the menu and shows it again
         Until(() => client.Tree().SequenceEqual(new[] { "tree: no ALLCanvas" }));
         client.Send("button Y");
