@@ -55,7 +55,7 @@ namespace TorraRex
         {
             // The main camera is hidden before the player rig is shown so that only one camera
             // renders the scene.
-            SingletonMonoBehaviour<CameraManager>.instance.HideMainCamera();
+            CameraManager.Instance.HideMainCamera();
 			player.SetActive(true);
         }
 
@@ -105,14 +105,14 @@ namespace TorraRex
             AvatarManager.SetPlayerAvatarStatus("not_exists");
             
             // In VR mode the player rig stays active; only gravity is disabled.
-            if(!SingletonMonoBehaviour<VRManager>.Instance.GetVRMode())
+            if(!VRManager.Instance.GetVRMode())
             {
 				player.SetActive(false);
             }
 			player.GetComponent<Rigidbody>().useGravity = false;
 
             // カメラを表示
-			SingletonMonoBehaviour<CameraManager>.instance.ShowMainCamera();
+			CameraManager.Instance.ShowMainCamera();
         }
 
         /// <summary>
@@ -133,8 +133,8 @@ namespace TorraRex
         {
             // The spawn point supplies position and rotation; the rotation is passed on as Euler
             // angles and rebuilt in the five-argument overload.
-            Vector3 position = SingletonMonoBehaviour<SpawnPointManager>.Instance.GetSpawnPointPosition();
-            Vector3 rotation = SingletonMonoBehaviour<SpawnPointManager>.Instance.GetSpawnPointRotation().eulerAngles;
+            Vector3 position = SpawnPointManager.Instance.GetSpawnPointPosition();
+            Vector3 rotation = SpawnPointManager.Instance.GetSpawnPointRotation().eulerAngles;
             Vector3 scale = Vector3.one;
 
             this.SpawnAvatar(user, aid, position, rotation, scale);
@@ -443,7 +443,7 @@ namespace TorraRex
                 float y = t.position.y;
                 float z = t.position.z;
 
-                CommunicationManager.instance.SavePosition(uid, worldId, x, y, z);
+                CommunicationManager.Instance.SavePosition(uid, worldId, x, y, z);
             }
         }
 
@@ -465,7 +465,7 @@ namespace TorraRex
                 float y = t.eulerAngles.y;
                 float z = t.eulerAngles.z;
 
-                CommunicationManager.instance.SaveRotation(uid, worldId, x, y, z);
+                CommunicationManager.Instance.SaveRotation(uid, worldId, x, y, z);
             }
         }
 
@@ -487,7 +487,7 @@ namespace TorraRex
                 float y = t.localScale.y;
                 float z = t.localScale.z;
 
-                CommunicationManager.instance.SaveScale(uid, worldId, x, y, z);
+                CommunicationManager.Instance.SaveScale(uid, worldId, x, y, z);
             }
         }
 
@@ -730,7 +730,7 @@ namespace TorraRex
             {
                 // Progress is divided by 0.9 and clamped, so values up to 0.9 fill the whole bar.
                 // Example: 0.45 becomes 0.5.
-                SingletonMonoBehaviour<UIManager>.instance.SetProgressBarValue(Mathf.Clamp01(operation.progress / 0.9f));
+                UIManager.Instance.SetProgressBarValue(Mathf.Clamp01(operation.progress / 0.9f));
                 yield return null;
             }
 
@@ -818,7 +818,7 @@ namespace TorraRex
                     if (currentAnimation != "Stand")
                     {
                         AvatarManager.SetCurrentAvatarAnimation(uid, "Stand");
-                        CommunicationManager.instance.SendAnime(worldId, "Stand");
+                        CommunicationManager.Instance.SendAnime(worldId, "Stand");
                     }
                 }
                 else
@@ -827,7 +827,7 @@ namespace TorraRex
                     if (currentAnimation != "Walk")
                     {
                         AvatarManager.SetCurrentAvatarAnimation(uid, "Walk");
-                        CommunicationManager.instance.SendAnime(worldId, "Walk");
+                        CommunicationManager.Instance.SendAnime(worldId, "Walk");
                     }
                 }
             }
@@ -856,7 +856,7 @@ namespace TorraRex
                     if (currentAnimation != "Jump")
                     {
                         AvatarManager.SetCurrentAvatarAnimation(uid, "Jump");
-                        CommunicationManager.instance.SendAnime(worldId, "Jump");
+                        CommunicationManager.Instance.SendAnime(worldId, "Jump");
                     }
                 }
                 else
@@ -864,7 +864,7 @@ namespace TorraRex
                     if (currentAnimation != "Stand")
                     {
                         AvatarManager.SetCurrentAvatarAnimation(uid, "Stand");
-                        CommunicationManager.instance.SendAnime(worldId, "Stand");
+                        CommunicationManager.Instance.SendAnime(worldId, "Stand");
                     }
                 }
             }
@@ -986,7 +986,7 @@ namespace TorraRex
             // Socket送信
             int worldId = WorldManager.GetCurrentWorldId();
             // The server is told about the new avatar before the local load starts.
-            CommunicationManager.instance.SendChangeAvatar(worldId, aid);
+            CommunicationManager.Instance.SendChangeAvatar(worldId, aid);
 
             this.SpawnPlayerAvatar(aid, true);
             // DeSpawnPlayerAvatar turned gravity off.
@@ -1079,7 +1079,7 @@ namespace TorraRex
         {
             // The 3D voice position is updated only when voice chat, the local avatar and a main
             // camera all exist.
-            if (SingletonMonoBehaviour<ModuleManager>.Instance.voiceChat)
+            if (ModuleManager.Instance.voiceChat)
             {
                 if (AvatarManager.GetMyAvatar() != null)
                 {
@@ -1088,7 +1088,7 @@ namespace TorraRex
                     {
                         if (Camera.main != null)
                         {
-                            SingletonMonoBehaviour<VivoxManager>.instance.Update3DPosition(avatarObj.transform, Camera.main.transform);
+                            VivoxManager.Instance.Update3DPosition(avatarObj.transform, Camera.main.transform);
                         }
                     }
                 }

@@ -19,7 +19,7 @@ public class AvatarSelectManager : MonoBehaviour
     {
         // The request goes out before the handler is subscribed. If the reply arrived
         // synchronously, it would be missed.
-        SingletonMonoBehaviour<CommunicationManager>.Instance.GetAvatarList();
+        CommunicationManager.Instance.GetAvatarList();
         CommunicationManager.OnRecieveAvatarListEventHandler += OnCompleteGetAvatarListAsync;
     }
 

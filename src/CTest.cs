@@ -11,12 +11,12 @@ namespace TorraRex
         public void OnClickCStartButton()
         {
             //使用者のAVATARに対してCMPを実行
-            SingletonMonoBehaviour<CommunicationManager>.Instance.SendChrCmpAvatar(WorldManager.GetCurrentWorldId(), 1);
+            CommunicationManager.Instance.SendChrCmpAvatar(WorldManager.GetCurrentWorldId(), 1);
         }
         public void OnClickCStopButton()
         {
             //使用者のAVATARに対してCMP破棄
-            SingletonMonoBehaviour<CommunicationManager>.Instance.SendChrCmpAvatar(WorldManager.GetCurrentWorldId(), 0);
+            CommunicationManager.Instance.SendChrCmpAvatar(WorldManager.GetCurrentWorldId(), 0);
         }
     }
 }

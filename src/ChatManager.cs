@@ -55,7 +55,7 @@ namespace TorraRex
         /// </summary>
         public void SendChatMessage(int worldId, string message)
         {
-            CommunicationManager.instance.SendMsg(worldId, message);
+            CommunicationManager.Instance.SendMsg(worldId, message);
         }
 
         private string CtimeToChatTime(string c_time)

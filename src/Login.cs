@@ -52,7 +52,7 @@ namespace TorraRex
             // appears.
             if (mailAddress.text != "" && password.text != "")
             {
-                SingletonMonoBehaviour<CommunicationManager>.Instance.Login(mailAddress.text, password.text);
+                CommunicationManager.Instance.Login(mailAddress.text, password.text);
                 WindowController.AlertCreate("SHERPA WORLDサーバーに接続中...");
             }
         }
@@ -60,7 +60,7 @@ namespace TorraRex
         {
             // ゲストログインの場合は、サーバーからuidの取得をせずに
             // ローカルで管理している-1を送信し、ゲストログインする。 
-            SingletonMonoBehaviour<CommunicationManager>.Instance.LoginGuest(uid, userName.text);
+            CommunicationManager.Instance.LoginGuest(uid, userName.text);
             WindowController.AlertCreate("SHERPA WORLDサーバーに接続中...");
         }
         #endregion
@@ -73,9 +73,9 @@ namespace TorraRex
         private void OnErrorLogin(ErrorLoginStatusModel data)
         {
             Debug.Log("OnErrorLogin");
-            SingletonMonoBehaviour<UIManager>.Instance.HideCenterMessage();
+            UIManager.Instance.HideCenterMessage();
             // Popupを表示
-            SingletonMonoBehaviour<UIManager>.Instance.ShowErrorWindow(data.Msg);
+            UIManager.Instance.ShowErrorWindow(data.Msg);
             GameObject obj = GameObject.Find("Canvas");
             Canvas canvas = obj.GetComponent<Canvas>();
             WindowController.Create("Login");

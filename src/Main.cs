@@ -83,7 +83,7 @@ public class Main : MonoBehaviour
 
         // Voice handlers are only added when voice chat is enabled. Flipping voiceChat after this
         // point leaves the Vivox branches below waiting for events nobody handles.
-        if (SingletonMonoBehaviour<ModuleManager>.Instance.voiceChat)
+        if (ModuleManager.Instance.voiceChat)
         {
             VivoxManager.OnCompleteLoginVivoxEventHandler += OnCompleteLoginVivox;
             VivoxManager.OnCompleteJoinChannelEventHandler += OnCompleteJoinChannel;
@@ -102,13 +102,13 @@ public class Main : MonoBehaviour
         WindowController.Create("BackGround");
         WindowController.AlertCreate("SHERPA WORLDサーバーに接続中...");
 
-        SingletonMonoBehaviour<CommunicationManager>.Instance.Connect();
+        CommunicationManager.Instance.Connect();
     }
 
     private void OnConnectComplete()
     {
         WindowController.AlertDelete();
-        SingletonMonoBehaviour<CommunicationManager>.Instance.GetAppVersion();
+        CommunicationManager.Instance.GetAppVersion();
     }
 
     private void OnRecieveAppVersion(PutVersionStatusModel data)
@@ -151,8 +151,8 @@ public class Main : MonoBehaviour
     {
         Debug.Log("OnSocketConnectError");
 
-        SingletonMonoBehaviour<UIManager>.Instance.HideCenterMessage();
-        SingletonMonoBehaviour<UIManager>.Instance.ShowRetryUI();
+        UIManager.Instance.HideCenterMessage();
+        UIManager.Instance.ShowRetryUI();
     }
 
     private void OnSocketDisconnect()
@@ -162,13 +162,13 @@ public class Main : MonoBehaviour
 
     public void RetrySocketConnect()
     {
-        SingletonMonoBehaviour<UIManager>.Instance.HideRetryUI();
+        UIManager.Instance.HideRetryUI();
         WindowController.AlertCreate("SHERPA WORLDサーバーに接続中...");
 
         // The old socket is closed before connecting again, so a retry does not leave two live
         // connections.
-        SingletonMonoBehaviour<CommunicationManager>.Instance.Close();
-        SingletonMonoBehaviour<CommunicationManager>.Instance.Connect();
+        CommunicationManager.Instance.Close();
+        CommunicationManager.Instance.Connect();
     }
 
     private void ShowLoginScreen()
@@ -185,10 +185,10 @@ public class Main : MonoBehaviour
 
         // With voice on, the user list is fetched from OnCompleteLoginVivox instead, so voice
         // login has to finish first.
-        if (SingletonMonoBehaviour<ModuleManager>.Instance.voiceChat)
+        if (ModuleManager.Instance.voiceChat)
         {
             WindowController.AlertCreate("ボイスチャットサーバーにログイン中…");
-            SingletonMonoBehaviour<VivoxManager>.Instance.LoginUser(uid);
+            VivoxManager.Instance.LoginUser(uid);
         }
         else
         {
@@ -201,7 +201,7 @@ public class Main : MonoBehaviour
         WindowController.AlertDelete();
         if (SettingManager.GetVivoxMuteOnOff())
         {
-            SingletonMonoBehaviour<VivoxManager>.Instance.SetMicrophoneMute(true);
+            VivoxManager.Instance.SetMicrophoneMute(true);
         }
 
         GetUserList();
@@ -211,7 +211,7 @@ public class Main : MonoBehaviour
     {
         WindowController.AlertCreate("TORRAREX 情報取得中…");
 
-        SingletonMonoBehaviour<CommunicationManager>.Instance.GetUserList();
+        CommunicationManager.Instance.GetUserList();
     }
 
     private void OnCompleteGetUserList(UserListStatusModel data)
@@ -223,13 +223,13 @@ public class Main : MonoBehaviour
 
     public void GetAvatarList()
     {
-        SingletonMonoBehaviour<CommunicationManager>.Instance.GetAvatarList();
+        CommunicationManager.Instance.GetAvatarList();
     }
 
 
     private void OnRecieveAvatarList(List<AvatarModelInfo> list)
     {
-        SingletonMonoBehaviour<AvatarController>.Instance.OnRecieveAvatarList(list);
+        AvatarController.Instance.OnRecieveAvatarList(list);
         GetWorldList();
     }
 
@@ -240,7 +240,7 @@ public class Main : MonoBehaviour
 
     private void GetWorldList()
     {
-        SingletonMonoBehaviour<CommunicationManager>.Instance.GetWorldList();
+        CommunicationManager.Instance.GetWorldList();
     }
 
     private void OnCompleteGetWorldList(WorldListStatusModel data)
@@ -258,7 +258,7 @@ public class Main : MonoBehaviour
     private void ShowLobby()
     {
         WindowController.AlertDelete();
-        SingletonMonoBehaviour<WorldController>.Instance.LoginWorld(DEFAULT_WORLD_ID);
+        WorldController.Instance.LoginWorld(DEFAULT_WORLD_ID);
     }
 
     private void OnSelectWorld(int wid)
@@ -269,7 +269,7 @@ public class Main : MonoBehaviour
     private void HideLobby(int wid)
     {
         SceneManager.UnloadSceneAsync("WorldSelect");
-        SingletonMonoBehaviour<WorldController>.Instance.LoginWorld(wid);
+        WorldController.Instance.LoginWorld(wid);
     }
 
     private void OnLoginWorld(int wid)
@@ -277,39 +277,39 @@ public class Main : MonoBehaviour
         // Movement stays blocked until the input focus changes. SWInputManager sets player_move
         // again when that happens.
         SWInputManager.SetInputMode("no_move");
-        SingletonMonoBehaviour<CommunicationManager>.Instance.LoginWorld(wid);
+        CommunicationManager.Instance.LoginWorld(wid);
     }
 
     private void OnWorldLogined()
     {
-        SingletonMonoBehaviour<WorldController>.Instance.OnLoginWorldServer();
+        WorldController.Instance.OnLoginWorldServer();
     }
 
     private void OnCompleteGetWorldUserList(WorldUserListStatusModel worldUser)
     {
         WindowController.AlertCreate("ワールドボイスチャット接続中…");
-        SingletonMonoBehaviour<WorldController>.Instance.OnGetWorldUserList(worldUser);
+        WorldController.Instance.OnGetWorldUserList(worldUser);
 
         // With voice on, LoadWorld waits for OnCompleteJoinChannel. Without it, the world loads at
         // once.
-        if (SingletonMonoBehaviour<ModuleManager>.Instance.voiceChat)
+        if (ModuleManager.Instance.voiceChat)
         {
-            SingletonMonoBehaviour<VivoxManager>.Instance.ConnectChannel(WorldManager.GetCurrentWorldId());
+            VivoxManager.Instance.ConnectChannel(WorldManager.GetCurrentWorldId());
         }
         else
         {
-            SingletonMonoBehaviour<WorldController>.Instance.LoadWorld();
+            WorldController.Instance.LoadWorld();
         }
     }
 
     private void OnAddWorldUserInfo(WorldInOutStatusModel data)
     {
-        SingletonMonoBehaviour<WorldController>.Instance.AddWorldUserInfo(CnvWorldInOutModelToWorldUser(data));
+        WorldController.Instance.AddWorldUserInfo(CnvWorldInOutModelToWorldUser(data));
     }
 
     private void OnRemoveWorldUserInfo(WorldInOutStatusModel data)
     {
-        SingletonMonoBehaviour<WorldController>.Instance.RemoveWorldUserInfo(CnvWorldInOutModelToWorldUser(data));
+        WorldController.Instance.RemoveWorldUserInfo(CnvWorldInOutModelToWorldUser(data));
     }
 
     private WorldUser CnvWorldInOutModelToWorldUser(WorldInOutStatusModel data)
@@ -344,25 +344,25 @@ public class Main : MonoBehaviour
         foreach (var item in list)
         {
             WorldManager.AddCurrentWorldItem(item.wiid, item);
-            SingletonMonoBehaviour<WorldController>.Instance.DispWorldItem(item.wiid, item.iid, item.x, item.y, item.z, item.rx, item.ry, item.rz);
+            WorldController.Instance.DispWorldItem(item.wiid, item.iid, item.x, item.y, item.z, item.rx, item.ry, item.rz);
         }
     }
     
     private void OnDeletedWorldItem(DeletedWorldItemStatusModel data)
     {
         Debug.Log("OnDeletedWorldItem");
-        SingletonMonoBehaviour<WorldController>.Instance.OnCompleteDeleteWordlItem(data.Q);
+        WorldController.Instance.OnCompleteDeleteWordlItem(data.Q);
     }
 
     // 保存・移動の返信の q は対象の wiid
     private void OnSavedWorldItem(SavedWorldItemStatusModel data)
     {
-        SingletonMonoBehaviour<WorldController>.Instance.OnCompleteAddWordlItem(data.Q, SingletonMonoBehaviour<WorldController>.Instance.requestedWorldItem);
+        WorldController.Instance.OnCompleteAddWordlItem(data.Q, WorldController.Instance.requestedWorldItem);
     }
 
     private void OnMovedWorldItem(MovedWorldItemStatusModel data)
     {
-        SingletonMonoBehaviour<WorldController>.Instance.OnCompleteMoveWordlItem(data.Q, SingletonMonoBehaviour<WorldController>.Instance.requestedWorldItem);
+        WorldController.Instance.OnCompleteMoveWordlItem(data.Q, WorldController.Instance.requestedWorldItem);
     }
     
     private void OnLogoutWorld(int wid)
@@ -371,23 +371,23 @@ public class Main : MonoBehaviour
         int uid = UserManager.GetMyUID();
         // The own avatar's transform is saved before the server logout, so it is stored before the
         // avatars are despawned.
-        SingletonMonoBehaviour<AvatarController>.Instance.SavePosition(uid);
-        SingletonMonoBehaviour<AvatarController>.Instance.SaveRotation(uid);
-        SingletonMonoBehaviour<AvatarController>.Instance.SaveScale(uid);
+        AvatarController.Instance.SavePosition(uid);
+        AvatarController.Instance.SaveRotation(uid);
+        AvatarController.Instance.SaveScale(uid);
         
-        SingletonMonoBehaviour<CommunicationManager>.Instance.LogoutWorld(wid);
+        CommunicationManager.Instance.LogoutWorld(wid);
     }
 
     private void OnLogoutWorldServer()
     {
-        SingletonMonoBehaviour<WorldController>.Instance.OnLogoutWorldServer();
-        SingletonMonoBehaviour<UIManager>.Instance.HideAllUIWindow();
+        WorldController.Instance.OnLogoutWorldServer();
+        UIManager.Instance.HideAllUIWindow();
         WindowController.AlertCreate("ワールドを退室中…");
 
         // With voice on, LeaveWorld runs from OnCompleteLeaveChannel once all channels are left.
-        if (SingletonMonoBehaviour<ModuleManager>.Instance.voiceChat)
+        if (ModuleManager.Instance.voiceChat)
         {
-            SingletonMonoBehaviour<VivoxManager>.Instance.LeaveAllChannel();
+            VivoxManager.Instance.LeaveAllChannel();
         }
         else
         {
@@ -402,16 +402,16 @@ public class Main : MonoBehaviour
 
     private void LeaveWorld()
     {
-        SingletonMonoBehaviour<WorldController>.Instance.OnCompleteLogoutWorldChat();
-        SingletonMonoBehaviour<SpawnPointManager>.Instance.ClearSpawnPointInfo();
-        SingletonMonoBehaviour<TeleportManager>.Instance.ClearTeleporterInfo();
-        SingletonMonoBehaviour<WorldTeleportManager>.Instance.ClearWorldTeleporterInfo();
-        SingletonMonoBehaviour<AvatarController>.Instance.DeSpawnPlayerAvatar();
+        WorldController.Instance.OnCompleteLogoutWorldChat();
+        SpawnPointManager.Instance.ClearSpawnPointInfo();
+        TeleportManager.Instance.ClearTeleporterInfo();
+        WorldTeleportManager.Instance.ClearWorldTeleporterInfo();
+        AvatarController.Instance.DeSpawnPlayerAvatar();
         // The player is moved back under the root Main object before the avatars are despawned.
         // This needs an object named Main at the scene root.
         Transform mainGameObjectTransform = GameObject.Find("/Main").transform;
-        SingletonMonoBehaviour<AvatarController>.Instance.SetPlayerParent(mainGameObjectTransform);
-        SingletonMonoBehaviour<AvatarController>.Instance.DeSpawnAllAvatar();
+        AvatarController.Instance.SetPlayerParent(mainGameObjectTransform);
+        AvatarController.Instance.DeSpawnAllAvatar();
     }
 
     private void OnCompleteUnloadScene()
@@ -428,8 +428,8 @@ public class Main : MonoBehaviour
 
     private void Logout()
     {
-        SingletonMonoBehaviour<CommunicationManager>.Instance.Close();
-        SingletonMonoBehaviour<VivoxManager>.Instance.LogOut();
+        CommunicationManager.Instance.Close();
+        VivoxManager.Instance.LogOut();
         WorldManager.LogoutWorld();
         // Cleared here so the reconnect started right after does not trigger another logout.
         logoutFlag = false;
@@ -437,64 +437,64 @@ public class Main : MonoBehaviour
 
     private void OnCompleteJoinChannel()
     {
-        SingletonMonoBehaviour<WorldController>.Instance.LoadWorld();
+        WorldController.Instance.LoadWorld();
     }
 
     private void OnAfterValueUpdated(int uid, bool flag)
     {
-        SingletonMonoBehaviour<WorldController>.Instance.OnChangeVoiceChatStatus(uid, flag);
+        WorldController.Instance.OnChangeVoiceChatStatus(uid, flag);
     }
 
     private void OnUpdate3DPosition()
     {
-        SingletonMonoBehaviour<AvatarController>.Instance.UpdateVoicePosition();
+        AvatarController.Instance.UpdateVoicePosition();
     }
 
     private void OnGetFavoriteList(List<SWFavorite> list)
     {
-        SingletonMonoBehaviour<FavoriteManager>.Instance.SetFavoriteInfo(list);
+        FavoriteManager.Instance.SetFavoriteInfo(list);
     }
 
     private void OnChangeOtherAvatar(int uid, string aid)
     {
-        SingletonMonoBehaviour<AvatarController>.Instance.ChangeOtherAvatar(uid, aid);
+        AvatarController.Instance.ChangeOtherAvatar(uid, aid);
     }
 
     private void OnPlayAnimation(int uid, string name)
     {
-        SingletonMonoBehaviour<AvatarController>.Instance.PlayAnimation(uid, name);
+        AvatarController.Instance.PlayAnimation(uid, name);
     }
 
     private void OnChangeAvatarPosition(int uid, float x, float y, float z)
     {
-        SingletonMonoBehaviour<AvatarController>.Instance.ChangePosition(uid, x, y, z);
+        AvatarController.Instance.ChangePosition(uid, x, y, z);
     }
 
     private void OnChangeAvatarRotation(int uid, float x, float y, float z)
     {
-        SingletonMonoBehaviour<AvatarController>.Instance.ChangeRotation(uid, x, y, z);
+        AvatarController.Instance.ChangeRotation(uid, x, y, z);
     }
 
     private void OnChangeAvatarScale(int uid, float x, float y, float z)
     {
-        SingletonMonoBehaviour<AvatarController>.Instance.ChangeScale(uid, x, y, z);
+        AvatarController.Instance.ChangeScale(uid, x, y, z);
     }
 
     public void OnRecieveChatHistory(MessageListStatusModel data)
     {
-        SingletonMonoBehaviour<ChatManager>.Instance.SetHistory(data);
+        ChatManager.Instance.SetHistory(data);
     }
 
     public void OnAddChatMessage(string name, string message, string c_time)
     {
-        SingletonMonoBehaviour<ChatManager>.Instance.AddNewMessage(name, message, c_time);
+        ChatManager.Instance.AddNewMessage(name, message, c_time);
     }
 
     private void OnChangeAvatarChromaKeyValue(int uid)
     {
         User user = WorldManager.GetWorldUserInfo(uid);
         // Assumes the uid is present in the current world's user list.
-        SingletonMonoBehaviour<AvatarController>.Instance.SetAvatarChromaKeyValue(uid, user.chromaKey);
+        AvatarController.Instance.SetAvatarChromaKeyValue(uid, user.chromaKey);
     }
 
     private void OnRecieveAvatarChromaKeyStatus(RecieveCharCmpAvatarStatusModel status)
@@ -502,11 +502,11 @@ public class Main : MonoBehaviour
         // Only cond 0 stops and 1 starts. Any other value is ignored.
         if (status.cond == 0)
         {
-            SingletonMonoBehaviour<AvatarController>.Instance.StopAvatarChromakey(status.uid);
+            AvatarController.Instance.StopAvatarChromakey(status.uid);
         }
         else if (status.cond == 1)
         {
-            SingletonMonoBehaviour<AvatarController>.Instance.StartAvatarChromakey(status.uid);
+            AvatarController.Instance.StartAvatarChromakey(status.uid);
         }
     }
 
@@ -517,7 +517,7 @@ public class Main : MonoBehaviour
         // happens until a later unload.
         if (WorldManager.GetCurrentWorldId() > -1)
         {
-            SingletonMonoBehaviour<WorldController>.Instance.LogoutWorld();
+            WorldController.Instance.LogoutWorld();
         }
     }
 }

@@ -9,21 +9,21 @@ namespace TorraRex
         {
             // The values are normalized viewport values in x, y, width, height order: here a 30%
             // inset near the top-left.
-            SingletonMonoBehaviour<CameraManager>.Instance.SetMapCameraRect(0.01f, 0.67f, 0.3f, 0.3f);
+            CameraManager.Instance.SetMapCameraRect(0.01f, 0.67f, 0.3f, 0.3f);
         }
 
         //ボタンを押したらサイズを半分に
         public void OnClickMButton()
         {
             // A centered 60% viewport.
-            SingletonMonoBehaviour<CameraManager>.Instance.SetMapCameraRect(0.2f, 0.2f, 0.6f, 0.6f);
+            CameraManager.Instance.SetMapCameraRect(0.2f, 0.2f, 0.6f, 0.6f);
         }
 
         //ボタンを押したら大きく
         public void OnClickLButton()
         {
             // The full screen.
-            SingletonMonoBehaviour<CameraManager>.Instance.SetMapCameraRect(0.0f, 0.0f, 1.0f, 1.0f);
+            CameraManager.Instance.SetMapCameraRect(0.0f, 0.0f, 1.0f, 1.0f);
         }
     }
 }

@@ -58,7 +58,7 @@ namespace TorraRex
             button.onClick.AddListener(() =>
             {
                 Debug.Log("button.onClick.AddListener");
-                SingletonMonoBehaviour<CommunicationManager>.Instance.GetPfData(uid);
+                CommunicationManager.Instance.GetPfData(uid);
                 GameObject b1 = WindowManager.GetBlock("prof");
                 GameObject b2 = WindowManager.GetBlock("profUI");
                 b1.SetActive(true);
@@ -268,7 +268,7 @@ namespace TorraRex
                 {
                     if (oldPosition.x != newPos.x || oldPosition.y != newPos.y || oldPosition.z != newPos.z)
                     {
-                        SingletonMonoBehaviour<CommunicationManager>.Instance.ChangePosition(uid, (int)worldId, newPos.x, newPos.y, newPos.z);
+                        CommunicationManager.Instance.ChangePosition(uid, (int)worldId, newPos.x, newPos.y, newPos.z);
                         oldPosition = transform.parent.localPosition;
                     }
                 }
@@ -292,7 +292,7 @@ namespace TorraRex
                         float newX = transform.eulerAngles.x;
                         float newY = transform.eulerAngles.y;
                         float newZ = transform.eulerAngles.z;
-                        SingletonMonoBehaviour<CommunicationManager>.Instance.ChangeRotation(uid, (int)worldId, newX, newY, newZ);
+                        CommunicationManager.Instance.ChangeRotation(uid, (int)worldId, newX, newY, newZ);
                         // Stores the world rotation's quaternion components, the same form that
                         // Awake sets.
                         oldRotation = new Vector3(transform.rotation.x, transform.rotation.y, transform.rotation.z);
@@ -315,7 +315,7 @@ namespace TorraRex
                 {
                     if (oldScale.x != snew.x || oldScale.y != snew.y || oldScale.z != snew.z)
                     {
-                        SingletonMonoBehaviour<CommunicationManager>.Instance.ChangeScale(uid, (int)worldId, snew.x, snew.y, snew.z);
+                        CommunicationManager.Instance.ChangeScale(uid, (int)worldId, snew.x, snew.y, snew.z);
                         oldScale = transform.localScale;
                     }
                 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of the managers: gives the one live component of type T, under either name the callers use.
+/// Base of the managers: gives the one live component of type T.
 /// </summary>
 public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 {
@@ -19,6 +19,4 @@ public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
             return live;
         }
     }
-
-    public static T instance => Instance;
 }

@@ -38,7 +38,7 @@ namespace TorraRex
         public void SetVoiceChatVolume(float value)
         {
             // プレイヤーボイス音量をセット
-            VivoxManager.instance.SetPlayerVolume(value);
+            VivoxManager.Instance.SetPlayerVolume(value);
         }
 
         public AudioMixerGroup GetAudioMixerGroup(string name)

@@ -94,14 +94,14 @@ namespace TorraRex
         // 即テレポートする
         public void TeleportInstantly(Vector3 pos, Quaternion rot)
         {
-            AvatarController.instance.ChangeTeleportPosition(pos);
-            AvatarController.instance.ChangeTeleportRotation(rot);
+            AvatarController.Instance.ChangeTeleportPosition(pos);
+            AvatarController.Instance.ChangeTeleportRotation(rot);
         }
 
         // 移動指定したロケーションへ移動する
         public void TeleportNaviMesh(string name, Vector3 pos)
         {
-            AvatarController.instance.StartPlayerNavMesh(name, pos);
+            AvatarController.Instance.StartPlayerNavMesh(name, pos);
         }
 
         // ロケーション情報を破壊する

@@ -174,7 +174,7 @@ namespace TorraRex
                 int no = WorldManager.GetCurrentWorldId();
 
                 // お気に入りリストを取得する
-                CommunicationManager.instance.GetFavoriteList(no);
+                CommunicationManager.Instance.GetFavoriteList(no);
 
                 favoriteWindow.SetActive(true);
             }
@@ -205,7 +205,7 @@ namespace TorraRex
         {
             // 0 means no next world is requested.
             UserManager.SetMyNextWorldNo(0);
-            WorldController.instance.LogoutWorld();
+            WorldController.Instance.LogoutWorld();
         }
 
         // 全てのUIを消す
@@ -238,7 +238,7 @@ namespace TorraRex
             // An empty input sends nothing.
             if (!string.IsNullOrEmpty(text))
             {
-                ChatManager.instance.SendChatMessage(WorldID, text);
+                ChatManager.Instance.SendChatMessage(WorldID, text);
 
                 inputField.text = "";
             }
@@ -318,11 +318,11 @@ namespace TorraRex
             Debug.Log("OnClickSelectFavoriteButton: " + no);
 
             // 登録されたお気に入り情報を取得する
-            Vector3 pos = FavoriteManager.instance.GetFavoritePosition(no);
-            Quaternion rot = FavoriteManager.instance.GetFavoriteRotation(no);
+            Vector3 pos = FavoriteManager.Instance.GetFavoritePosition(no);
+            Quaternion rot = FavoriteManager.Instance.GetFavoriteRotation(no);
 
             // テレポートマネージャを使いすぐにテレポートする
-            TeleportManager.instance.TeleportInstantly(pos, rot);
+            TeleportManager.Instance.TeleportInstantly(pos, rot);
         }
 
         // お気に入り削除ボタンが押された時の処理
@@ -333,9 +333,9 @@ namespace TorraRex
             // お気に入り情報を削除する
             int wid = WorldManager.GetCurrentWorldId();
             // The favourite is identified to the server by world id and its name.
-            string fname = FavoriteManager.instance.GetFavoriteName(no);
+            string fname = FavoriteManager.Instance.GetFavoriteName(no);
 
-            CommunicationManager.instance.DeleteFavorite(wid, fname);
+            CommunicationManager.Instance.DeleteFavorite(wid, fname);
         }
 
         // 現在地をお気に入りに登録する
@@ -345,12 +345,12 @@ namespace TorraRex
             int wid = WorldManager.GetCurrentWorldId();
 
             // プレイヤーの座標情報を取る
-            Vector3 pos = AvatarController.instance.GetPlayerPosition();
+            Vector3 pos = AvatarController.Instance.GetPlayerPosition();
             float x = pos.x;
             float y = pos.y;
             float z = pos.z;
 
-            Quaternion rot = AvatarController.instance.GetPlayerRotation();
+            Quaternion rot = AvatarController.Instance.GetPlayerRotation();
             // eulerAngles are degrees in 0..360, saved as x, y, z. FavoriteManager rebuilds them
             // with Quaternion.Euler in the same order.
             float roll = rot.eulerAngles.x;
@@ -362,7 +362,7 @@ namespace TorraRex
             string fname = wname + " (" + x + "," + y + "," + z + ")";
 
             // お気に入りを登録する
-            CommunicationManager.instance.SaveFavorite(wid, fname, x, y, z, roll, pitch, yaw);
+            CommunicationManager.Instance.SaveFavorite(wid, fname, x, y, z, roll, pitch, yaw);
         }
 
         // リトライボタンを表示する

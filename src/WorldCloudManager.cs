@@ -14,12 +14,12 @@ namespace TorraRex
             if (clouds.Length >= 1)
             {
                 //雲をオンにする
-                MassiveCloudsController.instance.MassiveCloudsON();
+                MassiveCloudsController.Instance.MassiveCloudsON();
             }
             else
             {
                 //雲をオフにする
-                MassiveCloudsController.instance.MassiveCloudsOFF();
+                MassiveCloudsController.Instance.MassiveCloudsOFF();
             }
         }
     }

@@ -135,8 +135,8 @@ namespace TorraRex
         // The handler is added before LoadSceneAsync so it cannot miss the load event.
         // OnSceneLoaded removes it on its first call, so each load fires it once.
         SceneManager.sceneLoaded += OnSceneLoaded;
-        SingletonMonoBehaviour<UIManager>.Instance.SetCenterMessage("ワールド読み込み中…");
-        SingletonMonoBehaviour<UIManager>.instance.SetProgressBarValue(0f);
+        UIManager.Instance.SetCenterMessage("ワールド読み込み中…");
+        UIManager.Instance.SetProgressBarValue(0f);
         // scene is put into the loadscene only by this line of code
         SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
       }
@@ -225,14 +225,14 @@ namespace TorraRex
           string[] scenePaths = assetBundle.GetAllScenePaths();
           string sceneName = Path.GetFileNameWithoutExtension(scenePaths[0]);
           SceneManager.sceneLoaded += OnSceneLoaded;
-          SingletonMonoBehaviour<UIManager>.Instance.SetCenterMessage("ワールド読み込み中…");
-          SingletonMonoBehaviour<UIManager>.instance.SetProgressBarValue(0f);
+          UIManager.Instance.SetCenterMessage("ワールド読み込み中…");
+          UIManager.Instance.SetProgressBarValue(0f);
           AsyncOperation asyncLoad = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
           while (!asyncLoad.isDone)
           {
             // Unity reports async load progress up to 0.9 before activation, so dividing by 0.9
             // maps it to 0..1. For example, progress 0.45 shows as 0.5.
-            SingletonMonoBehaviour<UIManager>.instance.SetProgressBarValue(Mathf.Clamp01(asyncLoad.progress / 0.9f));
+            UIManager.Instance.SetProgressBarValue(Mathf.Clamp01(asyncLoad.progress / 0.9f));
             yield return null;
           }
           yield return new WaitForEndOfFrame();
@@ -252,17 +252,17 @@ namespace TorraRex
       if (GameObject.Find("/ROOT") != null)
       {
         sceneRootTransform = GameObject.Find("/ROOT").transform;
-        SingletonMonoBehaviour<SpawnPointManager>.instance.FindSpawnPoint();
-        SingletonMonoBehaviour<TeleportManager>.instance.FindTeleporter();
-        SingletonMonoBehaviour<WorldTeleportManager>.instance.FindWorldTeleporter();
+        SpawnPointManager.Instance.FindSpawnPoint();
+        TeleportManager.Instance.FindTeleporter();
+        WorldTeleportManager.Instance.FindWorldTeleporter();
         GetCurrentWorldItemList();
-        SingletonMonoBehaviour<AvatarController>.instance.ShowPlayerCamera();
+        AvatarController.Instance.ShowPlayerCamera();
         // The player's default transform is captured before SetPlayerParent moves the player under
         // the scene root.
         this.playerDefaultTransform = GameObject.Find("/Main").transform;
-        SingletonMonoBehaviour<AvatarController>.instance.SetPlayerParent(this.sceneRootTransform);
-        SingletonMonoBehaviour<AvatarController>.instance.SpawnPlayerAvatar();
-        SingletonMonoBehaviour<CameraManager>.instance.SetSceneLensFlareAtlas();
+        AvatarController.Instance.SetPlayerParent(this.sceneRootTransform);
+        AvatarController.Instance.SpawnPlayerAvatar();
+        CameraManager.Instance.SetSceneLensFlareAtlas();
         // Other users already present are spawned before our own list row is added.
         // ShowAlreadyExistsUsers skips our own uid anyway.
         ShowAlreadyExistsUsers();
@@ -274,10 +274,10 @@ namespace TorraRex
         WorldManager.AddWorldUser(uid, worldUserInfo);
         // The first message page is requested with 0 as the second argument. GetMessageList below
         // passes 1 instead.
-        SingletonMonoBehaviour<CommunicationManager>.instance.GetMessageList(WorldManager.GetCurrentWorldId(), 0, 100);
-        SingletonMonoBehaviour<WebPanelManager>.instance.FindWebPanel();
-        SingletonMonoBehaviour<VideoPanelManager>.instance.FindVideoPanel();
-        SingletonMonoBehaviour<WorldCloudManager>.instance.FindWorldCloud();
+        CommunicationManager.Instance.GetMessageList(WorldManager.GetCurrentWorldId(), 0, 100);
+        WebPanelManager.Instance.FindWebPanel();
+        VideoPanelManager.Instance.FindVideoPanel();
+        WorldCloudManager.Instance.FindWorldCloud();
 
         // UI周りの整理
         WindowController.AlertDelete();
@@ -286,14 +286,14 @@ namespace TorraRex
         WindowController.DeleteWindow("BackGroundCanvas");
         WindowController.MainWindowsCreate();
 
-        SingletonMonoBehaviour<UIManager>.instance.ShowLogoutUI();
+        UIManager.Instance.ShowLogoutUI();
         // input動作切り替え
         SWInputManager.SetInputMode("player_move");
       }
       else
       {
         Debug.Log("シーンに /ROOT がありません。");
-        SingletonMonoBehaviour<UIManager>.instance.ShowErrorWindow("シーンに /ROOT がありません。", "OK");
+        UIManager.Instance.ShowErrorWindow("シーンに /ROOT がありません。", "OK");
         LogoutWorld();
       }
     }
@@ -314,7 +314,7 @@ namespace TorraRex
     public void OnLogoutWorldServer()
     {
       worldUI.SetActive(false);
-      SingletonMonoBehaviour<MassiveCloudsController>.instance.MassiveCloudsOFF();
+      MassiveCloudsController.Instance.MassiveCloudsOFF();
     }
 
     /// <summary>
@@ -378,7 +378,7 @@ namespace TorraRex
     public void GetWorldUserList()
     {
       int worldId = WorldManager.GetCurrentWorldId();
-      SingletonMonoBehaviour<CommunicationManager>.instance.GetWorldUserList(worldId);
+      CommunicationManager.Instance.GetWorldUserList(worldId);
     }
     /// <summary>
     /// ワールドユーザー一覧取得処理の完了イベントハンドラ
@@ -423,11 +423,11 @@ namespace TorraRex
             // as the avatar id.
             if (aid == "")
             {
-              SingletonMonoBehaviour<AvatarController>.instance.SpawnAvatar(user, pos, rot, scale);
+              AvatarController.Instance.SpawnAvatar(user, pos, rot, scale);
             }
             else
             {
-              SingletonMonoBehaviour<AvatarController>.instance.SpawnAvatar(user, aid, pos, rot, scale);
+              AvatarController.Instance.SpawnAvatar(user, aid, pos, rot, scale);
             }
             var obj = Instantiate(worldUserInfoPrefab, worldUserListView.transform, false);
             obj.name = user.uid.ToString();
@@ -477,11 +477,11 @@ namespace TorraRex
             Vector3 scale = new Vector3(worldUser.sx, worldUser.sy, worldUser.sz);
             if (worldUser.aid == "")
             {
-              SingletonMonoBehaviour<AvatarController>.instance.SpawnAvatar(user, pos, rot, scale);
+              AvatarController.Instance.SpawnAvatar(user, pos, rot, scale);
             }
             else
             {
-              SingletonMonoBehaviour<AvatarController>.instance.SpawnAvatar(user, worldUser.aid, pos, rot, scale);
+              AvatarController.Instance.SpawnAvatar(user, worldUser.aid, pos, rot, scale);
             }
           }
         }
@@ -497,11 +497,11 @@ namespace TorraRex
       Vector3 scale = new Vector3(worldUser.sx, worldUser.sy, worldUser.sz);
       if (worldUser.aid == "")
       {
-        SingletonMonoBehaviour<AvatarController>.instance.SpawnAvatar(user, pos, rot, scale);
+        AvatarController.Instance.SpawnAvatar(user, pos, rot, scale);
       }
       else
       {
-        SingletonMonoBehaviour<AvatarController>.instance.SpawnAvatar(user, worldUser.aid, pos, rot, scale);
+        AvatarController.Instance.SpawnAvatar(user, worldUser.aid, pos, rot, scale);
       }
       AddUserToList(worldUser);
     }
@@ -546,7 +546,7 @@ namespace TorraRex
           // The user's info stays in the info list but is flagged as absent. A later join then
           // takes the re-enter path instead of AddUser.
           WorldManager.SetWorldUserExist(user.uid, false);
-          SingletonMonoBehaviour<AvatarController>.instance.DeSpawnAvatar(user);
+          AvatarController.Instance.DeSpawnAvatar(user);
         }
       }
     }
@@ -556,7 +556,7 @@ namespace TorraRex
     public void GetCurrentWorldItemList()
     {
       int worldId = WorldManager.GetCurrentWorldId();
-      SingletonMonoBehaviour<CommunicationManager>.instance.GetWorldItemList(worldId);
+      CommunicationManager.Instance.GetWorldItemList(worldId);
     }
 
     /// <summary>
@@ -566,7 +566,7 @@ namespace TorraRex
     {
       int worldId = WorldManager.GetCurrentWorldId();
       requestedWorldItem = new WorldItem { iid = iid, x = x, y = y, z = z, rx = rx, ry = ry, rz = rz };
-      SingletonMonoBehaviour<CommunicationManager>.Instance.SaveWorldItem(worldId, iid, x, y, z, rx, ry, rz);
+      CommunicationManager.Instance.SaveWorldItem(worldId, iid, x, y, z, rx, ry, rz);
     }
     /// <summary>
     /// ワールドオブジェクト作成処理の完了イベントハンドラ
@@ -584,7 +584,7 @@ namespace TorraRex
       int worldId = WorldManager.GetCurrentWorldId();
       // The trailing 1 and 0 passed to DeleteWorldItem and MoveWorldItem are forwarded to
       // CommunicationManager unchanged.
-      SingletonMonoBehaviour<CommunicationManager>.Instance.DeleteWorldItem(worldId, wiid, 1);
+      CommunicationManager.Instance.DeleteWorldItem(worldId, wiid, 1);
     }
     /// <summary>
     /// ワールドオブジェクト削除処理の完了イベントハンドラ
@@ -603,7 +603,7 @@ namespace TorraRex
       int worldId = WorldManager.GetCurrentWorldId();
       WorldItem item = WorldManager.GetCurrentWorldItem(wiid);
       requestedWorldItem = new WorldItem { wiid = wiid, iid = item.iid, fid = item.fid, file_name = item.file_name, file_len = item.file_len, file_time = item.file_time, thumb = item.thumb, link = item.link, item_type = item.item_type, url = item.url, x = x, y = y, z = z, rx = rx, ry = ry, rz = rz };
-      SingletonMonoBehaviour<CommunicationManager>.Instance.MoveWorldItem(worldId, wiid, 0, x, y, z, rx, ry, rz);
+      CommunicationManager.Instance.MoveWorldItem(worldId, wiid, 0, x, y, z, rx, ry, rz);
     }
     /// <summary>
     /// ワールドオブジェクト移動処理の完了イベントハンドラ
@@ -644,7 +644,7 @@ namespace TorraRex
       int worldId = WorldManager.GetCurrentWorldId();
       if (worldId > -1)
       {
-        SingletonMonoBehaviour<CommunicationManager>.instance.SaveWorldKeyValue(worldId);
+        CommunicationManager.Instance.SaveWorldKeyValue(worldId);
       }
     }
 
@@ -656,7 +656,7 @@ namespace TorraRex
       int worldId = WorldManager.GetCurrentWorldId();
       if (worldId > -1)
       {
-        SingletonMonoBehaviour<CommunicationManager>.instance.GetWorldKeyValue(worldId);
+        CommunicationManager.Instance.GetWorldKeyValue(worldId);
       }
     }
 
@@ -668,7 +668,7 @@ namespace TorraRex
       int worldId = WorldManager.GetCurrentWorldId();
       if (worldId > -1)
       {
-        SingletonMonoBehaviour<CommunicationManager>.instance.DeleteworldKeyValue(worldId);
+        CommunicationManager.Instance.DeleteworldKeyValue(worldId);
       }
     }
 
@@ -677,7 +677,7 @@ namespace TorraRex
     /// </summary>
     public void SaveGlobalKeyValue()
     {
-      SingletonMonoBehaviour<CommunicationManager>.instance.SaveGlobalKeyValue();
+      CommunicationManager.Instance.SaveGlobalKeyValue();
     }
 
     /// <summary>
@@ -685,7 +685,7 @@ namespace TorraRex
     /// </summary>
     public void GetGlobalKeyvalue()
     {
-      SingletonMonoBehaviour<CommunicationManager>.instance.GetGlobalKeyValue();
+      CommunicationManager.Instance.GetGlobalKeyValue();
     }
 
     /// <summary>
@@ -693,13 +693,13 @@ namespace TorraRex
     /// </summary>
     public void DeleteGlobalKeyValue()
     {
-      SingletonMonoBehaviour<CommunicationManager>.instance.DeleteGlobalKeyValue();
+      CommunicationManager.Instance.DeleteGlobalKeyValue();
     }
     #endregion
     
     public void GetMessageList()
     {
-      SingletonMonoBehaviour<CommunicationManager>.instance.GetMessageList(WorldManager.GetCurrentWorldId(), 1, 100);
+      CommunicationManager.Instance.GetMessageList(WorldManager.GetCurrentWorldId(), 1, 100);
     }
 
     #region ワールドチャット
@@ -710,13 +710,13 @@ namespace TorraRex
     public void SendText(string message)
     {
       int worldId = WorldManager.GetCurrentWorldId();
-      SingletonMonoBehaviour<CommunicationManager>.instance.SendTxt(worldId, message);
+      CommunicationManager.Instance.SendTxt(worldId, message);
     }
 
     public void SendMsg(string message)
     {
       int worldId = WorldManager.GetCurrentWorldId();
-      SingletonMonoBehaviour<CommunicationManager>.instance.SendMsg(worldId, message);
+      CommunicationManager.Instance.SendMsg(worldId, message);
     }
 
     #endregion

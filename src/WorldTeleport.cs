@@ -13,7 +13,7 @@ namespace TorraRex
         {
             Debug.Log("OnTriggerEnter");
             UserManager.SetMyNextWorldNo(this.GetComponent<WorldTeleporter>().GetNextWorldNo());
-            SingletonMonoBehaviour<WorldController>.Instance.LogoutWorld();
+            WorldController.Instance.LogoutWorld();
             gameObject.SetActive(false);
         }
     }

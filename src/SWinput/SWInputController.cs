@@ -34,8 +34,8 @@ namespace TorraRex.SWinput
                 {
                     SWInputModel sWInputModel = SWInputManager.sWInputModel;
                     // In VR mode, the head pose comes from the centre eye anchor.
-                    if (SingletonMonoBehaviour<VRManager>.Instance.GetVRMode()) {
-                        sWInputModel = SingletonMonoBehaviour<VRManager>.Instance.GetVRSWInputModel(sWInputModel);
+                    if (VRManager.Instance.GetVRMode()) {
+                        sWInputModel = VRManager.Instance.GetVRSWInputModel(sWInputModel);
 
                         sWInputModel.OVRHeadPos = CenterEyeAnchor.position;
                         sWInputModel.OVRHeadRot = CenterEyeAnchor.rotation;

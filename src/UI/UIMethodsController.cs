@@ -661,8 +661,8 @@ namespace TorraRex.UI
                 var osei = WindowManager.Getitem("Header_is1_VR").GetComponent<Toggle>();
                 // XR setup is awaited before vrMode is read. The value is only meaningful after
                 // initialisation.
-                await SingletonMonoBehaviour<VRManager>.Instance.InitializeXR();
-                if (SingletonMonoBehaviour<VRManager>.Instance.vrMode)
+                await VRManager.Instance.InitializeXR();
+                if (VRManager.Instance.vrMode)
                 {
                     WindowController.VROnOff();
                 }
@@ -677,9 +677,9 @@ namespace TorraRex.UI
             // otherwise.
             B_Vr.methods.Add((item) =>
             {
-                if (SingletonMonoBehaviour<VRManager>.Instance.vrMode)
+                if (VRManager.Instance.vrMode)
                 {
-                    SingletonMonoBehaviour<VRManager>.Instance.StopXR();
+                    VRManager.Instance.StopXR();
                     WindowController.VROnOff();
                 }
 
@@ -845,9 +845,9 @@ namespace TorraRex.UI
             {
                 // The setting button here only leaves VR mode, using the same path as turning off
                 // the VR toggle.
-                if (SingletonMonoBehaviour<VRManager>.Instance.vrMode)
+                if (VRManager.Instance.vrMode)
                 {
-                    SingletonMonoBehaviour<VRManager>.Instance.StopXR();
+                    VRManager.Instance.StopXR();
                     WindowController.VROnOff();
                 }
             });
