@@ -157,14 +157,14 @@ namespace TorraRex
         //キャラを合体させるアバター交換を受け取る
         private const string CMD_RECEIVE_CHR_CMP_AVATAR = "350";
         //ユーザ用KeyValueを送る
-        private const string CMD_151 = "151";
+        private const string CMD_SAVED_USER_KEY_VALUE = "151";
         private const string CMD_PUT_USER_KEY_VALUE = "152";
         //ユーザ用KeyValueの削除が完了した
         private const string CMD_DELETED_USER_KEY_VALUE = "153";
         //グローバルKeyValueの保存が完了した
         private const string CMD_SAVED_GLOBAL_KEY_VALUE = "154";
         //グローバルKeyValueを送る
-        private const string CMD_PUT_GROBAL_KEY_VALUE = "155";
+        private const string CMD_PUT_GLOBAL_KEY_VALUE = "155";
         //グローバルKeyValueの削除が完了した
         private const string CMD_DELETED_GLOBAL_KEY_VALUE = "156";
         //ワールドアイテムの保存が完了した
@@ -261,7 +261,7 @@ namespace TorraRex
         //グローバルKeyValueの保存が完了したイベント
         public static Action<SavedGlobalKeyValueStatusModel> OnRecieveSavedGlobalKeyValueEventHandler;
         //グローバルKeyValue受信
-        public static Action<List<GlobalKeyValue>[]> OnRecieveGrobalKeyValueEventHandler;
+        public static Action<List<GlobalKeyValue>[]> OnRecieveGlobalKeyValueEventHandler;
         // 削除グローバルKeyValue受信ハンドラ
         public static Action<DeletedGlobalKeyValueStatusModel> OnDeletedGlobalKeyValueEventHandler;
         // 保存ワールドアイテム受信ハンドラ
@@ -335,14 +335,11 @@ namespace TorraRex
             options.AutoConnect = false;
             options.ForceNew = true;
 
-            // options2 is the same Options object as options, not a copy, so the Transports set
-            // here belong to the options passed to IO.Socket. WebSocket is listed first and
-            // Polling second.
-            var options2 = options;
-            options2.Transports = ImmutableList.Create<string>(Quobject.EngineIoClientDotNet.Client.Transports.WebSocket.NAME, Quobject.EngineIoClientDotNet.Client.Transports.Polling.NAME);
+            // WebSocket is listed first and Polling second.
+            options.Transports = ImmutableList.Create<string>(Quobject.EngineIoClientDotNet.Client.Transports.WebSocket.NAME, Quobject.EngineIoClientDotNet.Client.Transports.Polling.NAME);
             // ImmutableList.Create on the line above never returns null, so this fallback list
             // (Polling, then WebSocket) is never used.
-            options2.Transports = options2.Transports ?? ImmutableList<string>.Empty.Add(Quobject.EngineIoClientDotNet.Client.Transports.Polling.NAME).Add(Quobject.EngineIoClientDotNet.Client.Transports.WebSocket.NAME);
+            options.Transports = options.Transports ?? ImmutableList<string>.Empty.Add(Quobject.EngineIoClientDotNet.Client.Transports.Polling.NAME).Add(Quobject.EngineIoClientDotNet.Client.Transports.WebSocket.NAME);
 
             try {
               // This captures the context of the thread that calls Connect. Every Post below runs
@@ -351,7 +348,7 @@ namespace TorraRex
               SynchronizationContext mainThreadContext = SynchronizationContext.Current;
               // Only a UriFormatException from this call is caught below. On that path socket
               // stays null, so every Send method does nothing until Connect is called again.
-              socket = IO.Socket(Environment.GetEnvironmentVariable("WORLD_SERVER_URL") ?? "https://ws1.realm-server.example/", options2);
+              socket = IO.Socket(Environment.GetEnvironmentVariable("WORLD_SERVER_URL") ?? "https://ws1.realm-server.example/", options);
               // socketConnectionStatus is written from the socket's own threads with no lock. It
               // is read through isConnected and LogoutWorld.
               socket.On(Socket.EVENT_CONNECT, () => {
@@ -664,8 +661,8 @@ namespace TorraRex
                 }, data);
               });
 
-              socket.On(CMD_151, (data) => {
-                  Debug.Log($"{nameof(CMD_151)}: " + data);
+              socket.On(CMD_SAVED_USER_KEY_VALUE, (data) => {
+                  Debug.Log($"{nameof(CMD_SAVED_USER_KEY_VALUE)}: " + data);
               });
 
               // ユーザ用KeyValue通知受信
@@ -692,9 +689,9 @@ namespace TorraRex
 
               //グローバルKeyValueの保存が完了した
               socket.On(CMD_SAVED_GLOBAL_KEY_VALUE, (data) => {
-                // This log line is labelled with CMD_151's name even though it handles the
+                // This log line is labelled with CMD_SAVED_USER_KEY_VALUE's name even though it handles the
                 // save-completed reply for global key-values.
-                Debug.Log($"{nameof(CMD_151)}: " + data);
+                Debug.Log($"{nameof(CMD_SAVED_USER_KEY_VALUE)}: " + data);
                 var json = data.ToString();
                 var modelData = JsonConvert.DeserializeObject<SavedGlobalKeyValueStatusModel>(json);
                 mainThreadContext.Post(state =>
@@ -704,12 +701,12 @@ namespace TorraRex
               });
             
               // グローバルKeyValue通知受信
-              socket.On(CMD_PUT_GROBAL_KEY_VALUE, (data) => {
-                Debug.Log($"{nameof(CMD_PUT_GROBAL_KEY_VALUE)}: " + data);
+              socket.On(CMD_PUT_GLOBAL_KEY_VALUE, (data) => {
+                Debug.Log($"{nameof(CMD_PUT_GLOBAL_KEY_VALUE)}: " + data);
                 var json = data.ToString();
                 var modelData = JsonConvert.DeserializeObject<PutGlobalKeyValueStatusModel>(json);
                 mainThreadContext.Post(state => {
-                  if (OnRecieveGrobalKeyValueEventHandler != null) OnRecieveGrobalKeyValueEventHandler(modelData.list);
+                  if (OnRecieveGlobalKeyValueEventHandler != null) OnRecieveGlobalKeyValueEventHandler(modelData.list);
                 }, data);
               });
               // 削除グローバルKeyValue通知受信

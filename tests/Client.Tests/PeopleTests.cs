@@ -109,7 +109,7 @@ public class PeopleTests
             ("SaveKeyValue", "GetKeyValue", "DeleteKeyValue", "122", @"""key1"":""Test"",""key2"":"""",""value"":""OK""", "CMD_PUT_KEY_VALUE"),
             ("SaveUserKeyValue", "GetUserKeyValue", "DeleteUserKeyValue", "152", @"""uid"":1,""key1"":""User Test"",""key2"":"""",""value"":""User OK""", "CMD_PUT_USER_KEY_VALUE"),
             ("SaveWorldKeyValue", "GetworldKeyValue", "DeleteworldKeyValue", "125", @"""key1"":""WorldTest"",""key2"":"""",""value"":""World OK""", "CMD_PUT_WORLD_KEY_VALUE"),
-            ("SaveGlobalKeyValue", "GetGlobalKeyvalue", "DeleteGlobalKeyValue", "155", @"""key1"":""Global Test"",""key2"":"""",""key3"":"""",""value"":""Global OK""", "CMD_PUT_GROBAL_KEY_VALUE"),
+            ("SaveGlobalKeyValue", "GetGlobalKeyvalue", "DeleteGlobalKeyValue", "155", @"""key1"":""Global Test"",""key2"":"""",""key3"":"""",""value"":""Global OK""", "CMD_PUT_GLOBAL_KEY_VALUE"),
         })
         {
             client.Send($"send Main {save}");
