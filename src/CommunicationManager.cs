@@ -390,7 +390,6 @@ namespace TorraRex
                   // main thread can read the old values until this handler has run.
                   token = value.Token;
                   myUid = value.Uid;
-                  var message = value.Msg;
 
                   mainThreadContext.Post(state => {
                     if (OnConnectCompleteEventHandler != null) OnConnectCompleteEventHandler();
@@ -412,9 +411,7 @@ namespace TorraRex
                   // received here is stored in a field.
                   token = value.Token;
                   myUid = value.Uid;
-                  var userName = value.UserName;
                   version = value.Version;
-                  var message = value.Message;
 
                   // myUid is read inside the posted callback, so the handler gets the value at the
                   // time it runs, not the value at the time it was posted.
@@ -932,8 +929,7 @@ namespace TorraRex
               });
               
               socket.On(Socket.EVENT_CONNECT_TIMEOUT, data=> {
-                var strData = data.ToString();
-                Debug.Log("SOCKET CONNECT TIMEOUT: " + strData);
+                Debug.Log("SOCKET CONNECT TIMEOUT: " + data.ToString());
                 
                 socketConnectionStatus = false;
               });
@@ -957,8 +953,7 @@ namespace TorraRex
 
               // サーバーからメッセージが通知されるとき
               socket.On(Socket.EVENT_MESSAGE, data => {
-                var strData = data.ToString();
-                Debug.Log("SOCKET MESSAGE: " + strData);
+                Debug.Log("SOCKET MESSAGE: " + data.ToString());
               });
 
               // 再接続成功時
@@ -1014,7 +1009,7 @@ namespace TorraRex
                 // The company name and platform 1 are fixed values. The same two are sent by
                 // LoginGuest.
                 param.CoName = "sherpa";
-                param.Platform = 1;
+                param.Platform = SWPlatform.UNITY;
                 
               // DefaultValueHandling.Ignore leaves out fields that hold their default, such as 0,
               // null or false. Here that means Platform is always sent because it is 1.
@@ -1052,7 +1047,7 @@ namespace TorraRex
           if (socket != null) {
             LoginGuestModel param = new LoginGuestModel();
             param.CoName = "sherpa";
-            param.Platform = 1;
+            param.Platform = SWPlatform.UNITY;
             // A uid of -1 means there is no earlier guest uid, and it is sent as an empty string.
             // Any other uid is sent as its decimal text.
             if (uid == -1) {
