@@ -45,8 +45,8 @@ namespace TorraRex.Assets
             string id = Guid.NewGuid().ToString();
             // Each call queues a unique id and waits until that id reaches the head, so only one
             // load runs at a time.
-            oderlist.Add(id);
-            await UniTask.WaitUntil(() => oderlist[0] == id);
+            orderList.Add(id);
+            await UniTask.WaitUntil(() => orderList[0] == id);
 
             // Only entries with no extension count as bundle files. Exactly one must remain; zero
             // or several return null.
@@ -67,7 +67,7 @@ namespace TorraRex.Assets
                     // Every exit must remove the head id, or all later queued loads would wait
                     // forever.
                     flg = true;
-                    oderlist.RemoveAt(0);
+                    orderList.RemoveAt(0);
                     return assets;
                 }
                 catch (System.Exception)
@@ -75,19 +75,19 @@ namespace TorraRex.Assets
                     Debug.Log("アセットバンドル読み込みエラー");
 
                     flg = true;
-                    oderlist.RemoveAt(0);
+                    orderList.RemoveAt(0);
                     return null;
                 }
             }
             flg = true;
-            oderlist.RemoveAt(0);
+            orderList.RemoveAt(0);
             return null;
         }
 
         public static UnityWebRequest unityWebRequest;
         public static AsyncOperation asyncOperation;
 
-        public static List<string> oderlist = new List<string>();
+        public static List<string> orderList = new List<string>();
 
         /// <summary>
         /// This variant records progress in assetsRequestprogress while the request runs. It shares
@@ -99,8 +99,8 @@ namespace TorraRex.Assets
 
             //ロードしている最中に次ロードしない
             string id = Guid.NewGuid().ToString();
-            oderlist.Add(id);
-            await UniTask.WaitUntil(()=> oderlist[0] == id);
+            orderList.Add(id);
+            await UniTask.WaitUntil(()=> orderList[0] == id);
 
             var assetspath = paths.Where(x => string.IsNullOrEmpty(System.IO.Path.GetExtension(x))).ToList();
             Debug.Log("assetspath.Count" + assetspath.Count);
@@ -124,18 +124,18 @@ namespace TorraRex.Assets
 
                     AssetBundle assets = DownloadHandlerAssetBundle.GetContent(unityWebRequest);
 
-                    oderlist.RemoveAt(0);
+                    orderList.RemoveAt(0);
                     return assets;
                 }
                 catch (System.Exception)
                 {
                     // An exception here must also remove the head id, or later loads would wait
                     // forever.
-                    oderlist.RemoveAt(0);
+                    orderList.RemoveAt(0);
                     throw;
                 }
             }
-            oderlist.RemoveAt(0);
+            orderList.RemoveAt(0);
             return null;
         }
 
@@ -146,8 +146,8 @@ namespace TorraRex.Assets
             flg = false;
 
             string id = Guid.NewGuid().ToString();
-            oderlist.Add(id);
-            await UniTask.WaitUntil(() => oderlist[0] == id);
+            orderList.Add(id);
+            await UniTask.WaitUntil(() => orderList[0] == id);
 
             // The constructor copies the defaults into the app-name folder.
             string appname = "https://worldhub.example".Replace("https://", "");
@@ -162,14 +162,14 @@ namespace TorraRex.Assets
                 var assets = DownloadHandlerAssetBundle.GetContent(unityWebRequest);
 
                 Debug.Log("assetbundle: " + assets);
-                oderlist.RemoveAt(0);
+                orderList.RemoveAt(0);
                 flg = true;
                 return assets;
             }
             catch (System.Exception)
             {
                 // Every exit must remove the head id, or all later queued loads would wait forever.
-                oderlist.RemoveAt(0);
+                orderList.RemoveAt(0);
                 flg = true;
                 throw;
             }

@@ -40,41 +40,41 @@ namespace TorraRex.Img
             string folderPath = Application.persistentDataPath + "/" + Replaceurl + "/image";
             // The file name is the URL path with "/" turned into "_". ".jpg" becomes ".png"
             // because cached files are always re-encoded PNG.
-            var ReplaceIamgeName = url.Replace("www.", "");
-            ReplaceIamgeName = ReplaceIamgeName.Replace("https://media.example/", "");
-            ReplaceIamgeName = ReplaceIamgeName.Replace("/", "_");
-            ReplaceIamgeName =ReplaceIamgeName.Replace(".jpg", ".png");
+            var ReplaceImageName = url.Replace("www.", "");
+            ReplaceImageName = ReplaceImageName.Replace("https://media.example/", "");
+            ReplaceImageName = ReplaceImageName.Replace("/", "_");
+            ReplaceImageName =ReplaceImageName.Replace(".jpg", ".png");
        
          
 
             // For a missing file, .NET returns a fixed earliest date rather than throwing. The
             // Exists check below decides cache use anyway.
-            System.DateTime creationTime = System.IO.File.GetCreationTime(folderPath +"/"+ ReplaceIamgeName);
+            System.DateTime creationTime = System.IO.File.GetCreationTime(folderPath +"/"+ ReplaceImageName);
             if(!Directory.Exists(folderPath))
             Directory.CreateDirectory(Application.persistentDataPath+"/"+ Replaceurl + "/image");
 
 
             // The cache is used only when the local file is strictly newer than the server's date.
             // An equal date downloads again.
-            if (File.Exists(folderPath+"/" + ReplaceIamgeName) && creationTime > dateTime)
+            if (File.Exists(folderPath+"/" + ReplaceImageName) && creationTime > dateTime)
             {
                 UnityEngine.Debug.Log("Imagecache/ローカル更新日時:" + creationTime + "/サーバー更新日時:" + dateTime);
 
-                var bytes = await ReadPngFile(folderPath + "/"+ ReplaceIamgeName);
+                var bytes = await ReadPngFile(folderPath + "/"+ ReplaceImageName);
                 // A PNG stores width as 4 big-endian bytes at offset 16, followed by height. For
                 // example, bytes 00 00 01 00 give 256.
-                var width = 16;
+                var offset = 16;
 
                 var widthInt = 0;
                 for (int i = 0; i < 4; i++)
                 {
-                    widthInt = widthInt * 256 + bytes[width++];
+                    widthInt = widthInt * 256 + bytes[offset++];
                 }
 
                 var heightInt = 0;
                 for (int i = 0; i < 4; i++)
                 {
-                    heightInt = heightInt * 256 + bytes[width++];
+                    heightInt = heightInt * 256 + bytes[offset++];
                 }
 
                 var tex = new Texture2D(widthInt, heightInt);
@@ -102,7 +102,7 @@ namespace TorraRex.Img
                 var downloadTexture = ((DownloadHandlerTexture)webRequest.downloadHandler).texture;
                 byte[] pngData = downloadTexture.EncodeToPNG();
                 // The stored file's creation time becomes its freshness date for the next call.
-                File.WriteAllBytes(Application.persistentDataPath + "/" + Replaceurl + "/image/" + ReplaceIamgeName, pngData);
+                File.WriteAllBytes(Application.persistentDataPath + "/" + Replaceurl + "/image/" + ReplaceImageName, pngData);
 
                 return downloadTexture;
      
@@ -135,8 +135,7 @@ namespace TorraRex.Img
             // ImageInfo is filled in place.
             return (await Cysharp.Threading.Tasks.UniTask.WhenAll(Cysharp.Threading.Tasks.EnumerableAsyncExtensions.Select(data.GetImageinfos(), async x =>
             {
-                var rawImage = await GetTexture2D(x.url, x.date);
-                x.rawImage = rawImage;
+                x.rawImage = await GetTexture2D(x.url, x.date);
                 return x;
 
             }).ToList())).ToList();

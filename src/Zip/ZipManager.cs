@@ -27,7 +27,7 @@ namespace TorraRex.Zip
         /// Queue of waiting callers; only the caller whose id is at index 0 runs, and it removes
         /// itself when done.
         /// </summary>
-        static List<string> oderlist = new List<string>();
+        static List<string> orderList = new List<string>();
 
         /// <summary>
         /// 順番実行 ver.
@@ -38,9 +38,9 @@ namespace TorraRex.Zip
         {
 
             var id = Guid.NewGuid().ToString();
-            oderlist.Add(id);
+            orderList.Add(id);
             // Waits until every earlier request has removed its entry.
-            await UniTask.WaitUntil(() => oderlist[0] == id);
+            await UniTask.WaitUntil(() => orderList[0] == id);
 
             var folderId = "https://files.example".Replace("https://", "");
             folderId = folderId.Replace(".", "");
@@ -66,7 +66,7 @@ namespace TorraRex.Zip
             catch (Exception)
             {
                 // A failed copy, write or unpacking leaves the id queued; later requests would wait forever.
-                oderlist.Remove(id);
+                orderList.Remove(id);
                 throw;
             }
 
@@ -81,8 +81,8 @@ namespace TorraRex.Zip
         {
 
             var id = Guid.NewGuid().ToString();
-            oderlist.Add(id);
-            await UniTask.WaitUntil(() => oderlist[0] == id);
+            orderList.Add(id);
+            await UniTask.WaitUntil(() => orderList[0] == id);
             try
             {
                 return await GetUnZipFilePathAsync(url, dateTime);
@@ -90,7 +90,7 @@ namespace TorraRex.Zip
             catch (Exception)
             {
                 // A failed copy, write or unpacking leaves the id queued; later requests would wait forever.
-                oderlist.Remove(id);
+                orderList.Remove(id);
                 throw;
             }
 
@@ -123,7 +123,7 @@ namespace TorraRex.Zip
 
 
 
-        private async static UniTask FileWtite(string path, byte[] data)
+        private async static UniTask FileWrite(string path, byte[] data)
         {
 
             File.WriteAllBytes(path, data);
@@ -170,12 +170,12 @@ namespace TorraRex.Zip
         {
 
             List<string> filepathlist = new List<string>();
-            var id = "https://files.example".Replace("https://", "");
-            id = id.Replace(".", "");
+            var folderId = "https://files.example".Replace("https://", "");
+            folderId = folderId.Replace(".", "");
 
 
             string path = Application.persistentDataPath
-                 + "/" + id + "/zip";
+                 + "/" + folderId + "/zip";
             Debug.Log("URL: " + url + "  ServerSettings.WebServerURL: " + "https://files.example");
             //ローカル保存ファイル名変数
             string zipname = url.Replace("www.", "");
@@ -197,7 +197,7 @@ namespace TorraRex.Zip
 
                 Directory.CreateDirectory(path);
                 DirectoryCopy(Application.streamingAssetsPath + "/" + "zip" + "/",
-                    Application.persistentDataPath + "/" + id + "/" + "zip" + "/");
+                    Application.persistentDataPath + "/" + folderId + "/" + "zip" + "/");
 
             }
 
@@ -262,7 +262,7 @@ namespace TorraRex.Zip
 
                     // The queue entry is removed before throwing, or every later request would
                     // wait forever.
-                    oderlist.RemoveAt(0);
+                    orderList.RemoveAt(0);
                     throw new Exception(unityWebRequest.error);
                 }
                 // The zip is written beside the folder, unpacked, and then deleted, so only
@@ -275,7 +275,7 @@ namespace TorraRex.Zip
                 }
 
                 //file write
-                await FileWtite(
+                await FileWrite(
                     outzipname, unityWebRequest.downloadHandler.data);
 
                 //directory指定
@@ -300,7 +300,7 @@ namespace TorraRex.Zip
             }
 
             // Frees the next queued request.
-            oderlist.RemoveAt(0);
+            orderList.RemoveAt(0);
             return filepathlist;
 
         }
