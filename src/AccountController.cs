@@ -31,10 +31,10 @@ namespace TorraRex
         {
             if (accountList.Any(account => account.id == id))
             {
-                int count = accountList.FindIndex(account => account.id == id);
-                if (accountList[count].password != password)
+                int index = accountList.FindIndex(account => account.id == id);
+                if (accountList[index].password != password)
                 {
-                    accountList[count].password = password;
+                    accountList[index].password = password;
                     SavePlayerPrefs();
                 }
             }
@@ -56,17 +56,17 @@ namespace TorraRex
             {
                 if (accountList.Any(account => account.selected))
                 {
-                    int count = accountList.FindIndex(account => account.selected);
-                    if (accountList[count].selected)
+                    int selectedIndex = accountList.FindIndex(account => account.selected);
+                    if (accountList[selectedIndex].selected)
                     {
-                        accountList[count].selected = false;
+                        accountList[selectedIndex].selected = false;
                         SavePlayerPrefs();
                     }
                 }
-                int count2 = accountList.FindIndex(account => account.id == id);
-                if (!accountList[count2].selected)
+                int index = accountList.FindIndex(account => account.id == id);
+                if (!accountList[index].selected)
                 {
-                    accountList[count2].selected = true;
+                    accountList[index].selected = true;
                     SavePlayerPrefs();
                 }
             }
@@ -76,8 +76,8 @@ namespace TorraRex
         {
             if (accountList.Any(account => account.id == id))
             {
-                int count = accountList.FindIndex(account => account.id == id);
-                accountList.RemoveAt(count);
+                int index = accountList.FindIndex(account => account.id == id);
+                accountList.RemoveAt(index);
                 SavePlayerPrefs();
             }
         }

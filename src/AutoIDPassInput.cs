@@ -13,14 +13,14 @@ public class AutoIDPassInput : MonoBehaviour
 
 
         // Only accounts marked selected are used, and the first of them fills the form.
-        var all_accounts = AccountController.GetAccountList().Where(y => y.selected == true).ToList<SWAccount>();
+        var selectedAccounts = AccountController.GetAccountList().Where(y => y.selected == true).ToList<SWAccount>();
         
-        if (all_accounts.Count != 0)
+        if (selectedAccounts.Count != 0)
         {
-            idInput.text = all_accounts[0].id;
+            idInput.text = selectedAccounts[0].id;
             // Set to Password before the text is filled in, so the stored password shows masked.
             passInput.contentType = InputField.ContentType.Password;
-            passInput.text = all_accounts[0].password;
+            passInput.text = selectedAccounts[0].password;
         }
 
         // Always turned on, whether or not a saved account was found.
