@@ -409,8 +409,7 @@ public class Main : MonoBehaviour
         AvatarController.Instance.DeSpawnPlayerAvatar();
         // The player is moved back under the root Main object before the avatars are despawned.
         // This needs an object named Main at the scene root.
-        Transform mainGameObjectTransform = GameObject.Find("/Main").transform;
-        AvatarController.Instance.SetPlayerParent(mainGameObjectTransform);
+        AvatarController.Instance.SetPlayerParent(GameObject.Find("/Main").transform);
         AvatarController.Instance.DeSpawnAllAvatar();
     }
 
@@ -492,9 +491,8 @@ public class Main : MonoBehaviour
 
     private void OnChangeAvatarChromaKeyValue(int uid)
     {
-        User user = WorldManager.GetWorldUserInfo(uid);
         // Assumes the uid is present in the current world's user list.
-        AvatarController.Instance.SetAvatarChromaKeyValue(uid, user.chromaKey);
+        AvatarController.Instance.SetAvatarChromaKeyValue(uid, WorldManager.GetWorldUserInfo(uid).chromaKey);
     }
 
     private void OnRecieveAvatarChromaKeyStatus(RecieveCharCmpAvatarStatusModel status)

@@ -390,8 +390,7 @@ namespace TorraRex
         {
             // Maps a slider value 0..1 to Vivox adjustment -50..0; e.g. 0.5 gives -25, and the
             // cast truncates toward zero.
-            int setVolume = (int)(-50 + 50 * value);
-            SetVolume(_client.AudioOutputDevices, setVolume);
+            SetVolume(_client.AudioOutputDevices, (int)(-50 + 50 * value));
         }
 
         // 音量変更
