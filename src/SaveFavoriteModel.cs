@@ -5,7 +5,7 @@ namespace TorraRex
 {
     /// <summary>
     /// Saves a named favorite spot in a world. It carries a position (x, y, z) and a rotation in
-    /// degrees (rx, ry, rz). The class name has no "List", unlike its file name.
+    /// degrees (rx, ry, rz).
     /// </summary>
     public class SaveFavoriteModel
     {

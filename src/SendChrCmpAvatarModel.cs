@@ -27,9 +27,6 @@ namespace TorraRex
         [JsonProperty("wid")]
         public int WorldId { get; set; }
 
-        /// <summary>
-        /// Sent as cond; the shown code gives it no meaning of its own.
-        /// </summary>
         [JsonProperty("cond")]
         public int Cond { get; set; }
 
