@@ -102,7 +102,7 @@ namespace TorraRex
             this.DeSpawnAvatar(user);
             // The status is set to "not_exists" before a reload sets it to "loading" and then
             // "exists".
-            AvatarManager.SetPlayerAvatarStatus("not_exists");
+            AvatarManager.SetPlayerAvatarStatus(SWAvatarStatus.NOT_EXISTS);
             
             // In VR mode the player rig stays active; only gravity is disabled.
             if(!VRManager.Instance.GetVRMode())
@@ -233,7 +233,7 @@ namespace TorraRex
         private async void LoadAvatarAsync(string aid, int uid, string currenAvatarPath, Transform t)
         {
             Debug.Log("LoadAvatar: " + currenAvatarPath);
-            AvatarManager.SetPlayerAvatarStatus("loading");
+            AvatarManager.SetPlayerAvatarStatus(SWAvatarStatus.LOADING);
 
             // キャッシュ
             string filename = Path.GetFileNameWithoutExtension(currenAvatarPath);
@@ -510,7 +510,7 @@ namespace TorraRex
             {
 
                 //プレイヤーの入力を操作モードからAuto Moveに変更
-                SWInputManager.SetInputMode("auto_move");
+                SWInputManager.SetInputMode(InputMode.AUTO_MOVE);
 
                 //Gravityをオフにする
                 var rigidbody = player.GetComponent<Rigidbody>();
@@ -587,7 +587,7 @@ namespace TorraRex
             rigidbody.useGravity = true;
 
             // Input returns to "player_move" even if the mode before auto-move was different.
-            SWInputManager.SetInputMode("player_move");
+            SWInputManager.SetInputMode(InputMode.PLAYER_MOVE);
         }
 
         /// <summary>
@@ -596,7 +596,7 @@ namespace TorraRex
         /// <param name="path"></param>
         public void LoadVRM(string path, Transform t)
         {
-            AvatarManager.SetPlayerAvatarStatus("loading");
+            AvatarManager.SetPlayerAvatarStatus(SWAvatarStatus.LOADING);
 
             // VRMファイル読み込み
             var bytes = File.ReadAllBytes(path);
@@ -626,13 +626,13 @@ namespace TorraRex
             context.Root.transform.SetParent(t, false);
             context.ShowMeshes();
 
-            AvatarManager.SetPlayerAvatarStatus("exists");
+            AvatarManager.SetPlayerAvatarStatus(SWAvatarStatus.EXISTS);
         }
 
         IEnumerator LoadAvatar(int uid, string url, Transform t, bool playerFlag)
         {
             Debug.Log("LoadAvatar: " + url);
-            AvatarManager.SetPlayerAvatarStatus("loading");
+            AvatarManager.SetPlayerAvatarStatus(SWAvatarStatus.LOADING);
 
             // DL
             string filename = Path.GetFileNameWithoutExtension(url);
@@ -785,7 +785,7 @@ namespace TorraRex
                     SetModelRotation0();
                 }
 
-                AvatarManager.SetPlayerAvatarStatus("exists");
+                AvatarManager.SetPlayerAvatarStatus(SWAvatarStatus.EXISTS);
             }
             // This throws if no handler is subscribed.
             OnChangeAvatarChromaKeyValueEventHandler.Invoke(uid);

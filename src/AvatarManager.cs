@@ -15,7 +15,7 @@ namespace TorraRex {
         /// Starts as "not_exists" until SetPlayerAvatarStatus stores another value; any string is
         /// accepted.
         /// </summary>
-        private static string playerAvaratStatus = "not_exists"; // このアプリケーションを使用する際に必要なステータス）
+        private static string playerAvaratStatus = SWAvatarStatus.NOT_EXISTS; // このアプリケーションを使用する際に必要なステータス）
 
         // avatarModel
         private static Dictionary<string, AvatarModelInfo> avatarModelList = new Dictionary<string, AvatarModelInfo>();

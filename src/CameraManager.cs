@@ -54,7 +54,7 @@ namespace TorraRex {
         /// moved.
         /// </summary>
         public void StartMapCameraMoveMode() {
-            SWInputManager.SetInputMode("map_move");
+            SWInputManager.SetInputMode(InputMode.MAP_MOVE);
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace TorraRex {
         /// origin.
         /// </summary>
         public void EndMapCameraMoveMode() {
-            SWInputManager.SetInputMode("player_move");
+            SWInputManager.SetInputMode(InputMode.PLAYER_MOVE);
 
             ResetMapCameraPosition();
         }

@@ -276,7 +276,7 @@ public class Main : MonoBehaviour
     {
         // Movement stays blocked until the input focus changes. SWInputManager sets player_move
         // again when that happens.
-        SWInputManager.SetInputMode("no_move");
+        SWInputManager.SetInputMode(InputMode.NO_MOVE);
         CommunicationManager.Instance.LoginWorld(wid);
     }
 
@@ -367,7 +367,7 @@ public class Main : MonoBehaviour
     
     private void OnLogoutWorld(int wid)
     {
-        SWInputManager.SetInputMode("no_move");
+        SWInputManager.SetInputMode(InputMode.NO_MOVE);
         int uid = UserManager.GetMyUID();
         // The own avatar's transform is saved before the server logout, so it is stored before the
         // avatars are despawned.

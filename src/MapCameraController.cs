@@ -7,7 +7,7 @@ namespace TorraRex
         void Update()
         {
             // マップカメラ操作
-            if (SWInputManager.GetInputMode() == "map_move")
+            if (SWInputManager.GetInputMode() == InputMode.MAP_MOVE)
             {
                 //前後左右移動
                 float v = Input.GetAxis("Vertical");

@@ -238,7 +238,7 @@ namespace TorraRex
         {
             Debug.Log("Player_ReceiveClick: " + vec);
 
-            if (SWInputManager.GetInputMode() == "put_world_item")
+            if (SWInputManager.GetInputMode() == InputMode.PUT_WORLD_ITEM)
             {
                 PutNewObject(vec);
             }

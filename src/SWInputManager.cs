@@ -3,6 +3,7 @@ using UniRx;
 using UniRx.Triggers;
 using UnityEngine;
 using Rewired;
+using TorraRex;
 using TorraRex.SWinput;
 using UnityEngine.EventSystems;
 
@@ -11,7 +12,7 @@ public class SWInputManager : MonoBehaviour
     /// <summary>
     /// Known values are player_move, no_move and pointer_move.
     /// </summary>
-    private static string mode = "player_move";//no_move,pointer_move
+    private static string mode = InputMode.PLAYER_MOVE;//no_move,pointer_move
     private static string uifocus = "";
     public static SWInputModel sWInputModel;
 
@@ -48,7 +49,7 @@ public class SWInputManager : MonoBehaviour
                 if (x == null)
                 {
                     //フォーカスなしとき
-                    SetInputMode("player_move");
+                    SetInputMode(InputMode.PLAYER_MOVE);
                     uifocus = "nullobject";
                     return;
                 }
@@ -58,11 +59,11 @@ public class SWInputManager : MonoBehaviour
                 // it.
                 if (x.name == "Chat_is3_ChatInput")
                 {
-                    SetInputMode("no_move");
+                    SetInputMode(InputMode.NO_MOVE);
                     return;
                 }
 
-                SetInputMode("player_move");
+                SetInputMode(InputMode.PLAYER_MOVE);
             });
     }
 

@@ -288,7 +288,7 @@ namespace TorraRex
 
         UIManager.Instance.ShowLogoutUI();
         // input動作切り替え
-        SWInputManager.SetInputMode("player_move");
+        SWInputManager.SetInputMode(InputMode.PLAYER_MOVE);
       }
       else
       {

@@ -49,7 +49,7 @@ namespace TorraRex.SWinput
                         sWInputModel.OVRHeadRot = ARkitManager.sWInputModel.OVRHeadRot;
                     }
 
-                    if (SWInputManager.GetInputMode() == "player_move" || SWInputManager.GetInputMode() == "put_world_item")
+                    if (SWInputManager.GetInputMode() == InputMode.PLAYER_MOVE || SWInputManager.GetInputMode() == InputMode.PUT_WORLD_ITEM)
                     {
                         playerreceiver.ReceiveSWInputModel(sWInputModel);
                     }

@@ -187,7 +187,7 @@ namespace TorraRex.UI
           UserManager.GetMyUID();
           Debug.Log(x.id);
           ItemManager.SetCurrentItemID(int.Parse(x.id));
-          SWInputManager.SetInputMode("put_world_item");
+          SWInputManager.SetInputMode(InputMode.PUT_WORLD_ITEM);
           DeleteWindow("ItemSelectCanvas");
           gameObjects.Clear();
         });
