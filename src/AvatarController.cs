@@ -230,13 +230,13 @@ namespace TorraRex
         /// This is async void: exceptions are not observed by the caller, and SpawnAvatar returns
         /// before the model exists.
         /// </summary>
-        private async void LoadAvatarAsync(string aid, int uid, string currenAvatarPath, Transform t)
+        private async void LoadAvatarAsync(string aid, int uid, string currentAvatarPath, Transform t)
         {
-            Debug.Log("LoadAvatar: " + currenAvatarPath);
+            Debug.Log("LoadAvatar: " + currentAvatarPath);
             AvatarManager.SetPlayerAvatarStatus(SWAvatarStatus.LOADING);
 
             // キャッシュ
-            string filename = Path.GetFileNameWithoutExtension(currenAvatarPath);
+            string filename = Path.GetFileNameWithoutExtension(currentAvatarPath);
 
             // Loaded prefabs are cached by file name without extension, so avatars that share an
             // archive name share one prefab.
@@ -263,7 +263,7 @@ namespace TorraRex
                 ZipManager zipManager = new ZipManager();
                 // The change date is passed so the zip manager can decide between local files and
                 // a fresh fetch, following the rule in the comment above.
-                List<string> unzipfilelist = await zipManager.GetUnZipFilePath(currenAvatarPath, avatarDateTime);
+                List<string> unzipfilelist = await zipManager.GetUnZipFilePath(currentAvatarPath, avatarDateTime);
 
                 // アセットバンドル読み込み         
                 AssetsManager assetsManager = new AssetsManager();
@@ -283,13 +283,13 @@ namespace TorraRex
                 else
                 {
                     // 不正なアセットバンドルを削除
-                    AssetsManager.DeleteOldAssetbundle(currenAvatarPath);
+                    AssetsManager.DeleteOldAssetbundle(currentAvatarPath);
 
                     //再度挑戦.
                     ZipManager zipManager2 = new ZipManager();
                     // This retry call does not pass the change date and is not guarded: a null
                     // bundle here throws inside the async void.
-                    var unzipfilelist2 = await zipManager2.GetUnZipFilePath(currenAvatarPath);
+                    var unzipfilelist2 = await zipManager2.GetUnZipFilePath(currentAvatarPath);
                     Debug.Log("pathCount: " + unzipfilelist2.Count);
 
                     AssetsManager assetsManager2 = new AssetsManager();

@@ -15,7 +15,7 @@ namespace TorraRex {
         /// Starts as "not_exists" until SetPlayerAvatarStatus stores another value; any string is
         /// accepted.
         /// </summary>
-        private static string playerAvaratStatus = SWAvatarStatus.NOT_EXISTS; // このアプリケーションを使用する際に必要なステータス）
+        private static string playerAvatarStatus = SWAvatarStatus.NOT_EXISTS; // このアプリケーションを使用する際に必要なステータス）
 
         // avatarModel
         private static Dictionary<string, AvatarModelInfo> avatarModelList = new Dictionary<string, AvatarModelInfo>();
@@ -23,7 +23,7 @@ namespace TorraRex {
         private static Dictionary<string, SelectAvatarInfo> selectAvatarInfoList = new Dictionary<string, SelectAvatarInfo>();
 
         // path
-        private static string currenAvatarPath;                         // 現在表示されているPlayerAvatarのパス
+        private static string currentAvatarPath;                         // 現在表示されているPlayerAvatarのパス
         /// <summary>
         /// Field initializer reads the const, which is compiled in, so this starts as "d1" despite
         /// the declaration order.
@@ -115,11 +115,11 @@ namespace TorraRex {
         }
 
         public static string GetPlayerAvatarStatus() {
-            return playerAvaratStatus;
+            return playerAvatarStatus;
         }
 
         public static void SetPlayerAvatarStatus(string status) {
-            playerAvaratStatus = status;
+            playerAvatarStatus = status;
         }
 
         /// <summary>

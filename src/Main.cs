@@ -351,18 +351,18 @@ public class Main : MonoBehaviour
     private void OnDeletedWorldItem(DeletedWorldItemStatusModel data)
     {
         Debug.Log("OnDeletedWorldItem");
-        WorldController.Instance.OnCompleteDeleteWordlItem(data.Q);
+        WorldController.Instance.OnCompleteDeleteWorldItem(data.Q);
     }
 
     // 保存・移動の返信の q は対象の wiid
     private void OnSavedWorldItem(SavedWorldItemStatusModel data)
     {
-        WorldController.Instance.OnCompleteAddWordlItem(data.Q, WorldController.Instance.requestedWorldItem);
+        WorldController.Instance.OnCompleteAddWorldItem(data.Q, WorldController.Instance.requestedWorldItem);
     }
 
     private void OnMovedWorldItem(MovedWorldItemStatusModel data)
     {
-        WorldController.Instance.OnCompleteMoveWordlItem(data.Q, WorldController.Instance.requestedWorldItem);
+        WorldController.Instance.OnCompleteMoveWorldItem(data.Q, WorldController.Instance.requestedWorldItem);
     }
     
     private void OnLogoutWorld(int wid)

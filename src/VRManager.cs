@@ -80,7 +80,7 @@ namespace TorraRex
 
             // Sphere is set only once InitializeXR has found an active device. Before that, this
             // call throws.
-            val.OVRLaserPos = GetSpherPos();
+            val.OVRLaserPos = GetSpherePos();
 
             return val;
         }
@@ -196,7 +196,7 @@ namespace TorraRex
             return vrMode;
         }
 
-        public Vector3 GetSpherPos()
+        public Vector3 GetSpherePos()
         {
             return Sphere.transform.position;
         }

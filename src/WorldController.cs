@@ -571,7 +571,7 @@ namespace TorraRex
     /// <summary>
     /// ワールドオブジェクト作成処理の完了イベントハンドラ
     /// </summary>
-    public void OnCompleteAddWordlItem(int wiid, WorldItem item)
+    public void OnCompleteAddWorldItem(int wiid, WorldItem item)
     {
       WorldManager.AddCurrentWorldItem(wiid, item);
     }
@@ -589,7 +589,7 @@ namespace TorraRex
     /// <summary>
     /// ワールドオブジェクト削除処理の完了イベントハンドラ
     /// </summary>
-    public void OnCompleteDeleteWordlItem(int wiid)
+    public void OnCompleteDeleteWorldItem(int wiid)
     {
       
       WorldManager.RemoveCurrentWorldItem(wiid);
@@ -608,7 +608,7 @@ namespace TorraRex
     /// <summary>
     /// ワールドオブジェクト移動処理の完了イベントハンドラ
     /// </summary>
-    public void OnCompleteMoveWordlItem(int wiid, WorldItem item)
+    public void OnCompleteMoveWorldItem(int wiid, WorldItem item)
     {
       WorldManager.RemoveCurrentWorldItem(wiid);
       WorldManager.AddCurrentWorldItem(wiid, item);
@@ -623,8 +623,8 @@ namespace TorraRex
         // check is case-sensitive.
         if (worldItem.item_type == 0)
         {
-          string extention = Path.GetExtension(worldItem.file_name);
-          if (extention == ".txt" || extention == ".text")
+          string extension = Path.GetExtension(worldItem.file_name);
+          if (extension == ".txt" || extension == ".text")
           {
             GameObject txtObj = Instantiate(Resources.Load("Items/3DIcon/TextFile")as GameObject) as GameObject;
             txtObj.transform.position = new Vector3(x, y, z);
