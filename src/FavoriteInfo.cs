@@ -10,7 +10,7 @@ namespace TorraRex
     {
         public SWFavorite favorite;
         public GameObject gameObject;
-        public Button selectButton1;
-        public Button selectButton2;
+        public Button selectButton;
+        public Button deleteButton;
     }
 }

@@ -51,22 +51,22 @@ namespace TorraRex
                 int number = no;
 
                 // 名称用のボタンを取得する
-                Button selectButton1 = buttonInstance.transform.Find("Button - Name").GetComponent<Button>();
-                selectButton1.onClick.AddListener(delegate () { OnClickSelectFavoriteButtonEventHandler(number); });
+                Button selectButton = buttonInstance.transform.Find("Button - Name").GetComponent<Button>();
+                selectButton.onClick.AddListener(delegate () { OnClickSelectFavoriteButtonEventHandler(number); });
 
                 // 消去用のボタンを取得する
-                Button selectButton2 = buttonInstance.transform.Find("Button - Delete").GetComponent<Button>();
-                selectButton2.onClick.AddListener(delegate () { OnClickDeleteFavoriteButtonEventHandler(number); });
+                Button deleteButton = buttonInstance.transform.Find("Button - Delete").GetComponent<Button>();
+                deleteButton.onClick.AddListener(delegate () { OnClickDeleteFavoriteButtonEventHandler(number); });
 
                 FavoriteInfo info = new FavoriteInfo();
 
                 info.favorite = data;
                 info.gameObject = buttonInstance;
-                info.selectButton1 = selectButton1;
-                info.selectButton2 = selectButton2;
+                info.selectButton = selectButton;
+                info.deleteButton = deleteButton;
 
                 // ボタンにお気に入り名称を表示する
-                Text text = selectButton1.transform.Find("Text").GetComponent<Text>();
+                Text text = selectButton.transform.Find("Text").GetComponent<Text>();
                 text.text = data.favorite_name;
 
                 Debug.Log("お気に入り：" + data.favorite_name);
@@ -120,10 +120,10 @@ namespace TorraRex
             foreach (FavoriteInfo info in favoriteInfoList)
             {
                 // ボタンのイベントハンドラを消去する
-                info.selectButton1.onClick.RemoveAllListeners();
+                info.selectButton.onClick.RemoveAllListeners();
                 // Listeners are removed before the row is destroyed, so the closures holding old
                 // indices are dropped as well.
-                info.selectButton2.onClick.RemoveAllListeners();
+                info.deleteButton.onClick.RemoveAllListeners();
 
                 // GameObjectを破壊する
                 Destroy(info.gameObject);
