@@ -59,10 +59,10 @@ namespace TorraRex
             {
                 Debug.Log("button.onClick.AddListener");
                 CommunicationManager.Instance.GetPfData(uid);
-                GameObject b1 = WindowManager.GetBlock("prof");
-                GameObject b2 = WindowManager.GetBlock("profUI");
-                b1.SetActive(true);
-                b2.SetActive(true);
+                GameObject profBlock = WindowManager.GetBlock("prof");
+                GameObject profUIBlock = WindowManager.GetBlock("profUI");
+                profBlock.SetActive(true);
+                profUIBlock.SetActive(true);
             });
             //テクスチャ取得ここから
 
@@ -73,10 +73,8 @@ namespace TorraRex
                 if (!UserManager.IsGuestUser(uid))
                 {
                     User user = WorldManager.GetWorldUserInfo(uid);
-                    string fileID = user.icon;
-                    DateTime icon_time = user.icon_time;
                     Debug.Log("icon_time: " + user.icon_time);
-                    Texture2D iconTexture = await ImageManager.GetTexture2D(fileID, icon_time);
+                    Texture2D iconTexture = await ImageManager.GetTexture2D(user.icon, user.icon_time);
                     // The pivot is bottom-left (Vector2.zero). The same sprite goes to both the
                     // name tag and the map icon.
                     Sprite _iconSprite = Sprite.Create(iconTexture, new Rect(0, 0, iconTexture.width, iconTexture.height), Vector2.zero);
@@ -268,7 +266,7 @@ namespace TorraRex
                 {
                     if (oldPosition.x != newPos.x || oldPosition.y != newPos.y || oldPosition.z != newPos.z)
                     {
-                        CommunicationManager.Instance.ChangePosition(uid, (int)worldId, newPos.x, newPos.y, newPos.z);
+                        CommunicationManager.Instance.ChangePosition(uid, worldId, newPos.x, newPos.y, newPos.z);
                         oldPosition = transform.parent.localPosition;
                     }
                 }
@@ -292,7 +290,7 @@ namespace TorraRex
                         float newX = transform.eulerAngles.x;
                         float newY = transform.eulerAngles.y;
                         float newZ = transform.eulerAngles.z;
-                        CommunicationManager.Instance.ChangeRotation(uid, (int)worldId, newX, newY, newZ);
+                        CommunicationManager.Instance.ChangeRotation(uid, worldId, newX, newY, newZ);
                         // Stores the world rotation's quaternion components, the same form that
                         // Awake sets.
                         oldRotation = new Vector3(transform.rotation.x, transform.rotation.y, transform.rotation.z);
@@ -315,7 +313,7 @@ namespace TorraRex
                 {
                     if (oldScale.x != snew.x || oldScale.y != snew.y || oldScale.z != snew.z)
                     {
-                        CommunicationManager.Instance.ChangeScale(uid, (int)worldId, snew.x, snew.y, snew.z);
+                        CommunicationManager.Instance.ChangeScale(uid, worldId, snew.x, snew.y, snew.z);
                         oldScale = transform.localScale;
                     }
                 }

@@ -124,8 +124,7 @@ namespace TorraRex
                     WindowController.ProgressBarValueChange(x);
                   });
 
-      var ab = await AssetsManager.GetAssetBundleWithProgress( filePaths ) ;
-      this.assetBundle = ab ;
+      this.assetBundle = await AssetsManager.GetAssetBundleWithProgress( filePaths ) ;
       WindowController.ProgressBarDelete();
       // If the bundle is not a scene bundle, nothing loads and OnSceneLoaded is never hooked up,
       // so the session stays half-entered.
@@ -281,8 +280,7 @@ namespace TorraRex
 
         // UI周りの整理
         WindowController.AlertDelete();
-        GameObject obj2 = GameObject.Find("Canvas");
-        Canvas cvs = obj2.GetComponent<Canvas>();
+        Canvas cvs = GameObject.Find("Canvas").GetComponent<Canvas>();
         WindowController.DeleteWindow("BackGroundCanvas");
         WindowController.MainWindowsCreate();
 
@@ -383,11 +381,11 @@ namespace TorraRex
     /// <summary>
     /// ワールドユーザー一覧取得処理の完了イベントハンドラ
     /// </summary>
-    public void OnGetWorldUserList(WorldUserListStatusModel worldUser)
+    public void OnGetWorldUserList(WorldUserListStatusModel data)
     {
       worldUI.SetActive(true);
       // ワールドのユーザー一覧情報を保存
-      WorldManager.SetWorldUserInfo(worldUser);
+      WorldManager.SetWorldUserInfo(data);
       // The flag is set before the queues are drained. AddWorldUserInfo and RemoveWorldUserInfo
       // then act immediately instead of queueing again.
       isCompleteGetWorldUserList = true;
@@ -626,7 +624,7 @@ namespace TorraRex
           string extension = Path.GetExtension(worldItem.file_name);
           if (extension == ".txt" || extension == ".text")
           {
-            GameObject txtObj = Instantiate(Resources.Load("Items/3DIcon/TextFile")as GameObject) as GameObject;
+            GameObject txtObj = Instantiate(Resources.Load("Items/3DIcon/TextFile") as GameObject);
             txtObj.transform.position = new Vector3(x, y, z);
             txtObj.transform.rotation = Quaternion.Euler(new Vector3(rx, ry, rz));
           }
