@@ -248,9 +248,7 @@ public class ARkitManager : MonoBehaviour
 
 		//メインウィンドウ取得
 
-		GameObject obj2 = GameObject.Find("Canvas");
-
-		Canvas cvs = obj2.GetComponent<Canvas>();
+		Canvas cvs = GameObject.Find("Canvas").GetComponent<Canvas>();
 
 
 
@@ -321,7 +319,7 @@ public class ARkitManager : MonoBehaviour
 
 		GameObject obj = GameObject.Find("obj");
 
-		GameObject togetherBobj = GameObject.Find("ARUI");
+		GameObject arUI = GameObject.Find("ARUI");
 
 
 
@@ -329,7 +327,7 @@ public class ARkitManager : MonoBehaviour
 
 		Destroy( obj);
 
-		Destroy( togetherBobj);
+		Destroy( arUI);
 
 	}
 

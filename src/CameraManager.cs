@@ -83,9 +83,9 @@ namespace TorraRex {
         public void SetSceneLensFlareAtlas() {
             // Takes the atlas of the first ProFlare found in the scene; if none exists the batch
             // keeps its previous atlas.
-            var checkAtlas = GameObject.FindObjectOfType(typeof(ProFlare)) as ProFlare;
-            if (checkAtlas != null) {
-                mainCameraProFlareBatch._atlas = checkAtlas._Atlas;
+            var flare = GameObject.FindObjectOfType(typeof(ProFlare)) as ProFlare;
+            if (flare != null) {
+                mainCameraProFlareBatch._atlas = flare._Atlas;
                 // Refresh is needed after swapping the atlas so the batch rebuilds with the new
                 // atlas.
                 mainCameraProFlareBatch.ForceRefresh();

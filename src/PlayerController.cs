@@ -169,27 +169,25 @@ namespace TorraRex
         //VR時のメニュー表示onoff処理
         public void VRMenuONOFF(Quaternion qua, Vector3 pos)
         {
-            Transform allCanvas = AllCanvas;
-
             // Toggles the menu: a visible menu is only hidden, never repositioned.
-            if (allCanvas.gameObject.activeSelf)
+            if (AllCanvas.gameObject.activeSelf)
             {
-                allCanvas.gameObject.SetActive(false);
+                AllCanvas.gameObject.SetActive(false);
                 return;
             }
 
             //位置と角度を設定
             Vector3 eulerOVRRot = qua.eulerAngles;
-            allCanvas.transform.position = new Vector3(pos.x, allCanvas.transform.position.y, pos.z);
+            AllCanvas.transform.position = new Vector3(pos.x, AllCanvas.transform.position.y, pos.z);
 
-            Vector3 eulerUIRot = allCanvas.transform.rotation.eulerAngles;
-            allCanvas.transform.rotation = Quaternion.Euler(eulerUIRot.x, eulerOVRRot.y, eulerUIRot.z);
+            Vector3 eulerUIRot = AllCanvas.transform.rotation.eulerAngles;
+            AllCanvas.transform.rotation = Quaternion.Euler(eulerUIRot.x, eulerOVRRot.y, eulerUIRot.z);
 
             // After facing it along the head yaw, pushes it 0.75 further along local z from its
             // current spot, so repeated opens keep adding 0.75.
-            allCanvas.transform.localPosition = new Vector3(allCanvas.transform.localPosition.x, allCanvas.transform.localPosition.y, allCanvas.transform.localPosition.z + 0.75f);
+            AllCanvas.transform.localPosition = new Vector3(AllCanvas.transform.localPosition.x, AllCanvas.transform.localPosition.y, AllCanvas.transform.localPosition.z + 0.75f);
 
-            allCanvas.gameObject.SetActive(true);
+            AllCanvas.gameObject.SetActive(true);
         }
 
         //Input Action発火時に発火する処理 MoveActionのDrag Joystick　DUALShockの左だけ動く

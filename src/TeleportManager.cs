@@ -42,12 +42,12 @@ namespace TorraRex
                 int number = no;
 
                 // テレポートボタンを取得する
-                Button selectButton1 = buttonInstance.transform.Find("Button - Instantly").GetComponent<Button>();
-                selectButton1.onClick.AddListener(delegate () { OnClickSelectTeleporterInstantlyButton(number); });
+                Button instantlyButton = buttonInstance.transform.Find("Button - Instantly").GetComponent<Button>();
+                instantlyButton.onClick.AddListener(delegate () { OnClickSelectTeleporterInstantlyButton(number); });
 
                 // 移動ボタンを取得する
-                Button selectButton2 = buttonInstance.transform.Find("Button - NaviMesh").GetComponent<Button>();
-                selectButton2.onClick.AddListener(delegate () { OnClickSelectTeleporterNaviMeshButton(number); });
+                Button naviMeshButton = buttonInstance.transform.Find("Button - NaviMesh").GetComponent<Button>();
+                naviMeshButton.onClick.AddListener(delegate () { OnClickSelectTeleporterNaviMeshButton(number); });
 
                 TeleporterInfo info = new TeleporterInfo();
 
@@ -59,8 +59,8 @@ namespace TorraRex
                 info.rotation = teleporter.GetTeleporterRotation();
                 info.teleporter = teleporter;
                 info.gameObject = buttonInstance;
-                info.selectButton1 = selectButton1;
-                info.selectButton2 = selectButton2;
+                info.instantlyButton = instantlyButton;
+                info.naviMeshButton = naviMeshButton;
 
                 // ボタンに名称を表示する
                 var text = buttonInstance.transform.Find("Text").GetComponent<Text>();
@@ -111,8 +111,8 @@ namespace TorraRex
             foreach (TeleporterInfo info in teleportInfoList)
             {
                 // ボタンのイベントハンドラを消去する
-                info.selectButton1.onClick.RemoveAllListeners();
-                info.selectButton2.onClick.RemoveAllListeners();
+                info.instantlyButton.onClick.RemoveAllListeners();
+                info.naviMeshButton.onClick.RemoveAllListeners();
 
                 // GameObjectを破壊する
                 Destroy(info.gameObject);

@@ -16,8 +16,8 @@ namespace TorraRex
         public Teleporter teleporter;
         public GameObject gameObject;
 
-        public Button selectButton1 = null;
-        public Button selectButton2 = null;
+        public Button instantlyButton = null;
+        public Button naviMeshButton = null;
     }
 
 }
