@@ -66,60 +66,56 @@ namespace TorraRex.UI
             }
             // Sorting by ItemData.index sets the order in the JSON; every exported child must have
             // ItemData and an Image component.
-            List<LayoutItemData> ai = inChildren.OrderBy(x => x.GetComponent<ItemData>().index).Select(x =>
+            List<LayoutItemData> layoutItems = inChildren.OrderBy(x => x.GetComponent<ItemData>().index).Select(x =>
             {
-                var id = x.GetComponent<ItemData>();
-                var a = new LayoutItemData();
-                a.name = id.name;
-                a.index = id.index;
+                var itemData = x.GetComponent<ItemData>();
+                var layoutItem = new LayoutItemData();
+                layoutItem.name = itemData.name;
+                layoutItem.index = itemData.index;
                 // Expects the hierarchy window/block/islandN/Panel/item; a shallower tree throws
                 // here.
-                a.window = x.transform.parent.parent.parent.parent.name;
-                a.block = x.transform.parent.parent.parent.name;
+                layoutItem.window = x.transform.parent.parent.parent.parent.name;
+                layoutItem.block = x.transform.parent.parent.parent.name;
                 // The parent name must be "island" followed by an integer, e.g. "island3" gives 3;
                 // any other name throws.
-                a.island = int.Parse(x.transform.parent.parent.name.Substring("island".Length));
-                a.ToggleGroupName = id.ToggleGroupName;
-                a.processName = id.processName;
-                a.ToggleGroupName = id.ToggleGroupName;
+                layoutItem.island = int.Parse(x.transform.parent.parent.name.Substring("island".Length));
+                layoutItem.ToggleGroupName = itemData.ToggleGroupName;
+                layoutItem.processName = itemData.processName;
 
-                Debug.Log(id.block + "/" + id.island + "/" + id.name);
+                Debug.Log(itemData.block + "/" + itemData.island + "/" + itemData.name);
 
                 if (x.GetComponent<UnityEngine.UI.Image>().sprite)
                 {
-                    var b = x.GetComponent<UnityEngine.UI.Image>().sprite;
-                    a.image = b.name;
+                    layoutItem.image = x.GetComponent<UnityEngine.UI.Image>().sprite.name;
                 }
 
                 if (x.transform.Find("Text"))
                 {
-                    var c = x.transform.Find("Text").GetComponent<UnityEngine.UI.Text>();
-                    a.title = c.text;
+                    layoutItem.title = x.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text;
                 }
 
                 // A name ending in ")" loses its duplicate suffix, e.g. "Button (1)" or
                 // "Button (12)" becomes "Button".
-                if (id.type.name.EndsWith(")"))
+                if (itemData.type.name.EndsWith(")"))
                 {
-                    a.type = System.Text.RegularExpressions.Regex.Replace(id.type.name, @" \(\d+\)$", "");
+                    layoutItem.type = System.Text.RegularExpressions.Regex.Replace(itemData.type.name, @" \(\d+\)$", "");
                 }
                 else
                 {
-                    a.type = id.type.name;
+                    layoutItem.type = itemData.type.name;
                 }
 
                 if (x.transform.Find("graphic"))
                 {
-                    var d = x.transform.Find("graphic").GetComponent<UnityEngine.UI.Image>().sprite;
-                    a.ToggleGraphicimage = d.name;
+                    layoutItem.ToggleGraphicimage = x.transform.Find("graphic").GetComponent<UnityEngine.UI.Image>().sprite.name;
                 }
 
-                return a;
+                return layoutItem;
             }).ToList();
 
             var layout = new WindowLayout()
             {
-                layoutitemDatas = ai,
+                layoutitemDatas = layoutItems,
                 layoutname = CreateWindow.name,
                 name = windowname
             };
