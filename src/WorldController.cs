@@ -291,7 +291,7 @@ namespace TorraRex
       else
       {
         Debug.Log("シーンに /ROOT がありません。");
-        UIManager.Instance.ShowErrorWindow("シーンに /ROOT がありません。", "OK");
+        UIManager.Instance.ShowErrorWindow("シーンに /ROOT がありません。", ErrorWindowNButtonType.OK);
         LogoutWorld();
       }
     }
