@@ -86,9 +86,7 @@ namespace TorraRex
             float y = favoriteInfoList[no].favorite.y;
             float z = favoriteInfoList[no].favorite.z;
 
-            Vector3 position = new Vector3(x, y, z);
-
-            return position;
+            return new Vector3(x, y, z);
         }
 
         // 指定したナンバーのお気に入り情報の回転情報を取得する
@@ -96,21 +94,17 @@ namespace TorraRex
         {
             // rx, ry and rz are applied as Euler x, y and z in degrees, the same order UIManager
             // uses when it saves eulerAngles.
-            float roll = favoriteInfoList[no].favorite.rx;
-            float pitch = favoriteInfoList[no].favorite.ry;
-            float yaw = favoriteInfoList[no].favorite.rz;
+            float rx = favoriteInfoList[no].favorite.rx;
+            float ry = favoriteInfoList[no].favorite.ry;
+            float rz = favoriteInfoList[no].favorite.rz;
 
-            Quaternion rotation = Quaternion.Euler(roll, pitch, yaw);
-
-            return rotation;
+            return Quaternion.Euler(rx, ry, rz);
         }
 
         // 指定したナンバーのお気に入り情報の名称を取得する
         public string GetFavoriteName(int no)
         {
-            string name = favoriteInfoList[no].favorite.favorite_name;
-
-            return name;
+            return favoriteInfoList[no].favorite.favorite_name;
         }
 
         // お気に入り情報を破壊する

@@ -72,10 +72,9 @@ namespace TorraRex
             FavoriteManager.OnClickDeleteFavoriteButtonEventHandler += OnClickDeleteFavoriteButton;
 
             // メインボタンの初期位置
-            Vector3 mainMenuButtonPos = mainMenuButton.transform.position;
             // Taken once at start, so the slide always returns to this x even if a click comes
             // mid-tween.
-            mainMenuButtonDefaultX = mainMenuButtonPos.x;
+            mainMenuButtonDefaultX = mainMenuButton.transform.position.x;
         }
 
         // メインメニューボタンを押した時のアニメーションメイン
@@ -171,10 +170,8 @@ namespace TorraRex
             if (t.isOn)
             {
                 // Favourites are fetched per world. The window opens before the reply arrives.
-                int no = WorldManager.GetCurrentWorldId();
-
                 // お気に入りリストを取得する
-                CommunicationManager.Instance.GetFavoriteList(no);
+                CommunicationManager.Instance.GetFavoriteList(WorldManager.GetCurrentWorldId());
 
                 favoriteWindow.SetActive(true);
             }
@@ -353,16 +350,16 @@ namespace TorraRex
             Quaternion rot = AvatarController.Instance.GetPlayerRotation();
             // eulerAngles are degrees in 0..360, saved as x, y, z. FavoriteManager rebuilds them
             // with Quaternion.Euler in the same order.
-            float roll = rot.eulerAngles.x;
-            float pitch = rot.eulerAngles.y;
-            float yaw = rot.eulerAngles.z;
+            float rx = rot.eulerAngles.x;
+            float ry = rot.eulerAngles.y;
+            float rz = rot.eulerAngles.z;
 
             // 保存時のデータ
             // [ワールド名 (x座標,y座標,z座標)]
             string fname = wname + " (" + x + "," + y + "," + z + ")";
 
             // お気に入りを登録する
-            CommunicationManager.Instance.SaveFavorite(wid, fname, x, y, z, roll, pitch, yaw);
+            CommunicationManager.Instance.SaveFavorite(wid, fname, x, y, z, rx, ry, rz);
         }
 
         // リトライボタンを表示する
@@ -382,7 +379,7 @@ namespace TorraRex
         {
             errorWindow.SetActive(true);
             // Only the message changes here; the button label is always "OK".
-            errorWindow.GetComponent<ErrorWindow>().SetErrorMessage(message, "OK"); // OK固定
+            errorWindow.GetComponent<ErrorWindow>().SetErrorMessage(message, ErrorWindowNButtonType.OK); // OK固定
         }
         public void ShowErrorWindow(string message,string type)
         {
