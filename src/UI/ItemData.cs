@@ -31,7 +31,7 @@ namespace TorraRex.UI
         /// <summary>
         /// Methods receives the ItemData whose button was used.
         /// </summary>
-        public delegate void Methods(ItemData name);
+        public delegate void Methods(ItemData item);
         public string ToggleGroupName;
         public string url = "";
         public int num;

@@ -789,7 +789,7 @@ namespace TorraRex.UI
                             i.gameObject.SetActive(false);
                         }
                     }
-                    WindowController.VRMeunuCanvasDelete();
+                    WindowController.VRMenuCanvasDelete();
                     item.num = 1;
                 }
             
@@ -801,7 +801,7 @@ namespace TorraRex.UI
             VR_WorldButton.methods.Add((item) =>
             {
                 // Other VR menu canvases close first, so only one VR submenu is open at a time.
-                WindowController.VRMeunuCanvasDelete();
+                WindowController.VRMenuCanvasDelete();
                 if (!GameObject.Find("WorldSelect_VRCanvas"))
                 {
                     WindowController.Create("WorldSelect_VR", "WorldSelect");
@@ -823,7 +823,7 @@ namespace TorraRex.UI
             VR_AvaterButton.processName = "VRUI_Avater";
             VR_AvaterButton.methods.Add((item) =>
             {
-                WindowController.VRMeunuCanvasDelete();
+                WindowController.VRMenuCanvasDelete();
                 if (!GameObject.Find("AvatarSelect_VRCanvas"))
                 {
                     WindowController.Create("AvatarSelect_VR","AvatarSelect");

@@ -96,7 +96,7 @@ namespace TorraRex.UI
         WindowManager.Create("R_window", false);
       }
     }
-    public static void GetWorldSlectGameObjcets(Transform gameObject, List<TorraRex.Img.ImageInfo> data, int page, int wid)
+    public static void GetWorldSelectGameObjects(Transform panel, List<TorraRex.Img.ImageInfo> data, int page, int wid)
     {
       List<GameObject> gameObjects = new List<GameObject> ();
       data
@@ -105,7 +105,7 @@ namespace TorraRex.UI
       .Take(9)
       .Select(async x => {
         var ButtonT = Resources.Load("UI/SWParts/Button_WS570x423") as GameObject;
-        var Button = GameObject.Instantiate(ButtonT, gameObject);
+        var Button = GameObject.Instantiate(ButtonT, panel);
         gameObjects.Add(Button);
         Button.name = x.id;
         Button.transform.Find("Text").GetComponent<Text>().text = x.name;
@@ -127,19 +127,19 @@ namespace TorraRex.UI
     }
     public static void WorldSelectPageChange(List<TorraRex.Img.ImageInfo> data, int page, int wid)
     {
-      var gameObject = GameObject.Find("WS_R").transform.Find("island0/Panel");
-      WindowItemClear(gameObject.gameObject);
-      GetWorldSlectGameObjcets(gameObject, data, page, wid); 
+      var panel = GameObject.Find("WS_R").transform.Find("island0/Panel");
+      WindowItemClear(panel.gameObject);
+      GetWorldSelectGameObjects(panel, data, page, wid); 
     }
 
     public static void AvatarSelectPageChange(List<TorraRex.Img.ImageInfo> data, int page)
     {
-      Transform g = GameObject.Find("AS_R").transform.Find("island0/Panel");
-      WindowItemClear(g.gameObject);
-      GetAvatarSlectGameObjcets(g, data, page); 
+      Transform panel = GameObject.Find("AS_R").transform.Find("island0/Panel");
+      WindowItemClear(panel.gameObject);
+      GetAvatarSelectGameObjects(panel, data, page); 
     }
 
-    public static void GetAvatarSlectGameObjcets(Transform gameObject, List<TorraRex.Img.ImageInfo> data, int page)
+    public static void GetAvatarSelectGameObjects(Transform panel, List<TorraRex.Img.ImageInfo> data, int page)
     {
       List<GameObject> gameObjects = new List<GameObject> ();
       data
@@ -147,7 +147,7 @@ namespace TorraRex.UI
       .Take(6)
       .Select(async x => {
         var ButtonT = Resources.Load("UI/SWParts/Button_WS570x650") as GameObject;
-        var Button = GameObject.Instantiate(ButtonT, gameObject);
+        var Button = GameObject.Instantiate(ButtonT, panel);
         gameObjects.Add(Button);
         Button.name = x.id;
         Button.transform.Find("Text").GetComponent<Text>().text = x.name;
@@ -165,12 +165,12 @@ namespace TorraRex.UI
     
     public static void ItemSelectPageChange(List<TorraRex.Img.ImageInfo> data, int page)
     {
-      var gameObject = GameObject.Find("IS_R").transform.Find("island0/Panel");
-      WindowItemClear(gameObject.gameObject);
-      GetItemSlectGameObjcets(gameObject, data, page); 
+      var panel = GameObject.Find("IS_R").transform.Find("island0/Panel");
+      WindowItemClear(panel.gameObject);
+      GetItemSelectGameObjects(panel, data, page); 
     }
 
-    public static void GetItemSlectGameObjcets(Transform gameObject, List<TorraRex.Img.ImageInfo> data, int page)
+    public static void GetItemSelectGameObjects(Transform panel, List<TorraRex.Img.ImageInfo> data, int page)
     {
       List<GameObject> gameObjects = new List<GameObject> ();
       data
@@ -178,7 +178,7 @@ namespace TorraRex.UI
       .Take(6)
       .Select(async x => {
         var ButtonT = Resources.Load("UI/SWParts/Button_WS570x650") as GameObject;
-        var Button = GameObject.Instantiate(ButtonT, gameObject);
+        var Button = GameObject.Instantiate(ButtonT, panel);
         gameObjects.Add(Button);
         Button.name = x.id;
         Button.transform.Find("Text").GetComponent<Text>().text = x.name;
@@ -198,7 +198,7 @@ namespace TorraRex.UI
    
 
 
-    public static void DialogCreate(string titel,string info,string processName0,string processName1)
+    public static void DialogCreate(string title,string info,string processName0,string processName1)
     {
       List<ItemData> itemDatas = new List<ItemData>();
       if(UIMethodsController.ProcessCheck(processName0)){
@@ -225,7 +225,7 @@ namespace TorraRex.UI
       itemData.block = "Dialog";
       itemData.island = 0;
       itemData.type = Resources.Load("UI/SWParts/Text700x80centerWhite") as GameObject;
-      itemData.title = titel;
+      itemData.title = title;
       itemDatas.Add(itemData);
 
       ItemData itemData2 = ItemData.Create();
@@ -243,7 +243,7 @@ namespace TorraRex.UI
 
     }
 
-    public static void DialogCreate(string titel,string info,string processName0)
+    public static void DialogCreate(string title,string info,string processName0)
     {
       List<ItemData> itemDatas = new List<ItemData>();
       if(UIMethodsController.ProcessCheck(processName0)){
@@ -261,7 +261,7 @@ namespace TorraRex.UI
       itemData.block = "Dialog";
       itemData.island = 0;
       itemData.type = Resources.Load("UI/SWParts/Text700x80centerWhite") as GameObject;
-      itemData.title = titel;
+      itemData.title = title;
       itemDatas.Add(itemData);
 
       ItemData itemData2 = ItemData.Create();
@@ -453,7 +453,7 @@ namespace TorraRex.UI
         }
     }
 
-    public static void VRMeunuCanvasDelete()
+    public static void VRMenuCanvasDelete()
     {
         var g =  GameObject.Find("ALLCanvas");
 

@@ -196,9 +196,8 @@ namespace TorraRex.UI
 
             var CanvasParent = GameObject.Find("ALLCanvas");
             //親キャンバス取得
-            Canvas cs = new Canvas();
             // Each window gets its own canvas under the root, named "<name>Canvas".
-            cs = GameObject.Instantiate(Resources.Load("UI/Layout/Canvas") as GameObject, CanvasParent.transform).GetComponent<Canvas>();
+            Canvas cs = GameObject.Instantiate(Resources.Load("UI/Layout/Canvas") as GameObject, CanvasParent.transform).GetComponent<Canvas>();
             cs.gameObject.name = name + "Canvas";
             window = GameObject.Instantiate(Resources.Load("UI/Layout/" + name)
             as GameObject, cs.gameObject.transform);
@@ -225,8 +224,7 @@ namespace TorraRex.UI
 
             var CanvasParent = GameObject.Find("ALLCanvas");
             //親キャンバス取得
-            Canvas cs = new Canvas();
-            cs = GameObject.Instantiate(Resources.Load("UI/Layout/CurvedCanvas") as GameObject, CanvasParent.transform).GetComponent<Canvas>();
+            Canvas cs = GameObject.Instantiate(Resources.Load("UI/Layout/CurvedCanvas") as GameObject, CanvasParent.transform).GetComponent<Canvas>();
             // Shrinks canvas pixel units to world units. For example, a 1000-pixel-wide canvas
             // becomes 0.3 units wide.
             cs.transform.localScale = new Vector3(0.0003f, 0.0003f, 0.0003f);
@@ -252,13 +250,13 @@ namespace TorraRex.UI
             {
                 // The parent is found by path. For example, block "Main" and island 2 give
                 // "Main/island2/Panel".
-                var obj1 = GameObject.Instantiate(item.type,
+                var itemObject = GameObject.Instantiate(item.type,
                          window.transform.Find(item.block + "/island" + item.island + "/Panel"));
 
-                obj1.name = item.name;
+                itemObject.name = item.name;
                 // The prefab must have its own ItemData. Values are copied into it because the
                 // source ItemData belongs to a temporary object.
-                var itemdata = obj1.GetComponent<ItemData>();
+                var itemdata = itemObject.GetComponent<ItemData>();
                 itemdata.name = item.name;
                 itemdata.block = item.block;
                 itemdata.island = item.island;
@@ -268,15 +266,15 @@ namespace TorraRex.UI
                 itemdata.num = item.num;
                 itemdata.url = item.url;
                 itemdata.ToggleGraphicimage = item.ToggleGraphicimage;
-                if (obj1.GetComponent<Image>())
+                if (itemObject.GetComponent<Image>())
                 {
-                    obj1.GetComponent<Image>().sprite = item.image;
+                    itemObject.GetComponent<Image>().sprite = item.image;
 
                 }
 
-                if (obj1.GetComponent<Toggle>())
+                if (itemObject.GetComponent<Toggle>())
                 {
-                    var graph = obj1.transform.Find("graphic");
+                    var graph = itemObject.transform.Find("graphic");
                     // With no toggle graphic, the toggle's "graphic" child shows the main image.
                     if (item.ToggleGraphicimage == null)
                     {
@@ -291,7 +289,7 @@ namespace TorraRex.UI
 
 
                     }
-                    var toggle = obj1.GetComponent<Toggle>();
+                    var toggle = itemObject.GetComponent<Toggle>();
 
 
 
@@ -300,7 +298,7 @@ namespace TorraRex.UI
 
                         // The group is looked up by name on the island (two levels up), so it must
                         // sit directly under that island.
-                        toggle.group = obj1.transform.parent.parent.Find(item.ToggleGroupName).GetComponent<ToggleGroup>();
+                        toggle.group = itemObject.transform.parent.parent.Find(item.ToggleGroupName).GetComponent<ToggleGroup>();
 
                     }
 
@@ -331,7 +329,7 @@ namespace TorraRex.UI
 
                 }
                 else
-                if (obj1.GetComponent<Button>())
+                if (itemObject.GetComponent<Button>())
 
 
                  if (UIMethodsController.ProcessCheck(item.processName))
@@ -339,7 +337,7 @@ namespace TorraRex.UI
                 {
                     // Reached only when the item is not a Toggle. A button needs one registered
                     // method.
-                    obj1.GetComponent<Button>().OnClickAsObservable().Subscribe(x =>
+                    itemObject.GetComponent<Button>().OnClickAsObservable().Subscribe(x =>
                     {
 
                         item.methods[0].Invoke(item);
@@ -350,12 +348,12 @@ namespace TorraRex.UI
 
 
                 // The optional "Text" child shows the item title.
-                if (obj1.transform.Find("Text"))
+                if (itemObject.transform.Find("Text"))
                 {
-                    obj1.transform.Find("Text").GetComponent<Text>().text = item.title;
+                    itemObject.transform.Find("Text").GetComponent<Text>().text = item.title;
                 }
 
-                return obj1;
+                return itemObject;
 
             }
 
