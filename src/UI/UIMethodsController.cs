@@ -51,13 +51,13 @@ namespace TorraRex.UI
         public void DialogMethods()
         {
             //Dialogの削除
-            ItemData AllCanvasDelete = ItemData.Create();
-            AllCanvasDelete.processName = "Dialog_Delete";
-            AllCanvasDelete.methods.Add((item) =>
+            ItemData DialogDelete = ItemData.Create();
+            DialogDelete.processName = "Dialog_Delete";
+            DialogDelete.methods.Add((item) =>
             {
                 WindowController.DialogDelete();
             });
-            processes.Add(AllCanvasDelete);
+            processes.Add(DialogDelete);
             //WEBCallを受け取るUI
             ItemData RTCyes = ItemData.Create();
             RTCyes.processName = "DialogRTC_is2_Yes";
@@ -105,15 +105,15 @@ namespace TorraRex.UI
             processes.Add(RTCset);
 
             //WEBCallを送った瞬間をとじる
-            ItemData AllCanvasWebcallOut = ItemData.Create();
-            AllCanvasWebcallOut.processName = "DialogRTC_is2_close";
-            AllCanvasWebcallOut.methods.Add((item) =>
+            ItemData RTCclose = ItemData.Create();
+            RTCclose.processName = "DialogRTC_is2_close";
+            RTCclose.methods.Add((item) =>
             {
 
                 WindowController.DialogDelete();
 
             });
-            processes.Add(AllCanvasWebcallOut);
+            processes.Add(RTCclose);
 
 
             ItemData DialogTest0 = ItemData.Create();
@@ -409,16 +409,16 @@ namespace TorraRex.UI
                 WindowController.Create("VideoChat");
                 var chat = WindowManager.Getitem("UserProf_is4_full").GetComponent<ItemData>();
                 var move = WindowManager.Getitem("UserProf_is0_proimage").transform.Find("Browser (GUI)");
-                var userProf = WindowManager.Getitem("VideoWindow_is1_full");
+                var videoWindow = WindowManager.Getitem("VideoWindow_is1_full");
                 // worldPositionStays is false, so the browser keeps its local layout inside the
                 // new parent. VideoWindow_is0_close moves it back the same way.
-                move.transform.SetParent(userProf.transform,false);
+                move.transform.SetParent(videoWindow.transform,false);
             });
             processes.Add(UserProf_is4_full);
             //マップ最大化
-            ItemData mapScsaleChanege = ItemData.Create();
-            mapScsaleChanege.processName = "Map_is0_small";
-            mapScsaleChanege.methods.Add((item) =>
+            ItemData mapScaleChange = ItemData.Create();
+            mapScaleChange.processName = "Map_is0_small";
+            mapScaleChange.methods.Add((item) =>
             {
              
               // Island 1 of the map block is the enlarged view, and each press toggles it.
@@ -436,7 +436,7 @@ namespace TorraRex.UI
 
 
             });
-            processes.Add(mapScsaleChanege);
+            processes.Add(mapScaleChange);
             //マップclose
             ItemData mapclose = ItemData.Create();
             mapclose.processName = "Map_is0_close";
@@ -505,10 +505,9 @@ namespace TorraRex.UI
 
             WorldLoad.methods.Add((item) =>
             {
-                var test = GameObject.Find("WorldSelectCanvas");
                 // Window creation is guarded by name, so repeated presses do not open a second
                 // WorldSelectCanvas.
-                if (!test)
+                if (!GameObject.Find("WorldSelectCanvas"))
                 {                    
                     WindowController.Create("WorldSelect");
                 }
@@ -526,8 +525,7 @@ namespace TorraRex.UI
                 }
                 else
                 {
-                    var test = GameObject.Find("ItemSelectCanvas");
-                    if (!test)
+                    if (!GameObject.Find("ItemSelectCanvas"))
                     {
                         WindowController.Create("ItemSelect");
                     }
@@ -544,18 +542,17 @@ namespace TorraRex.UI
                 mapIsland.SetActive(true);
             });
             processes.Add(Map);
-            ItemData AvaterLoad = ItemData.Create();
-            AvaterLoad.processName = "Main_is0_avator";
-            AvaterLoad.methods.Add((item) =>
+            ItemData AvatarLoad = ItemData.Create();
+            AvatarLoad.processName = "Main_is0_avator";
+            AvatarLoad.methods.Add((item) =>
             {
 
-                var test = GameObject.Find("AvatarSelectCanvas");
-                if (!test)
+                if (!GameObject.Find("AvatarSelectCanvas"))
                 {
                     WindowController.Create("AvatarSelect");
                 }
             });
-            processes.Add(AvaterLoad);
+            processes.Add(AvatarLoad);
 
 
 
@@ -593,7 +590,6 @@ namespace TorraRex.UI
             B_TorraRexT_Ue.processName = "Header_is0_TorraRex";
             B_TorraRexT_Ue.methods.Add((item) =>
             {
-                var current = WindowManager.Getitem(item.name);
                 // item.num cycles 0→1→2→3→0. Island1 is shown, then hidden, then the island0 panel
                 // slides left, then right. The state lives on the shared registry entry, not on
                 // the button.
@@ -658,7 +654,7 @@ namespace TorraRex.UI
             B_Vr.methods.Add(async item =>
             {
                 // The toggle is reset when XR cannot start, so the UI does not show VR as on.
-                var osei = WindowManager.Getitem("Header_is1_VR").GetComponent<Toggle>();
+                var vrToggle = WindowManager.Getitem("Header_is1_VR").GetComponent<Toggle>();
                 // XR setup is awaited before vrMode is read. The value is only meaningful after
                 // initialisation.
                 await VRManager.Instance.InitializeXR();
@@ -670,7 +666,7 @@ namespace TorraRex.UI
                 {
                     Debug.Log("VRNG");
                     WindowController.DialogCreate("VRモード", "VRモードにできませんでした", "Dialog_Delete");
-                    osei.isOn = false;
+                    vrToggle.isOn = false;
                 }
             });
             // Second method (toggle off) stops XR only if VR is actually running, so it is a no-op
@@ -727,7 +723,6 @@ namespace TorraRex.UI
                 // initialisation finishes.
                 web.Initialized += (object s, EventArgs e) =>
                 {
-                    var chat = web.WebView;
                     web.WebView.LoadUrl("https://pinterest.com");
 
                 };
@@ -766,13 +761,13 @@ namespace TorraRex.UI
             VR_logoButton.methods.Add((item) =>
             {
 
-                var goap = WindowManager.GetIsland("VRMain", 0).transform.Find("Panel");
-                Debug.Log(goap.name);
+                var panel = WindowManager.GetIsland("VRMain", 0).transform.Find("Panel");
+                Debug.Log(panel.name);
                 // item.num 1 means the menu is collapsed. Expanding shows every child, and
                 // collapsing hides only children with index 1–9 and closes open VR menu canvases.
                 if (item.num == 1)
                 {
-                    foreach (Transform i in goap.transform)
+                    foreach (Transform i in panel.transform)
                     {
                         i.gameObject.SetActive(true);
                     }
@@ -780,7 +775,7 @@ namespace TorraRex.UI
                 }
                 else
                 {
-                    foreach (Transform i in goap.transform)
+                    foreach (Transform i in panel.transform)
                     {  
                         // Each child of the panel must carry an ItemData. A child without one
                         // makes this line throw.
@@ -819,9 +814,9 @@ namespace TorraRex.UI
             });
             processes.Add(VR_WorldButton);
             //アバター
-            ItemData VR_AvaterButton = ItemData.Create();
-            VR_AvaterButton.processName = "VRUI_Avater";
-            VR_AvaterButton.methods.Add((item) =>
+            ItemData VR_AvatarButton = ItemData.Create();
+            VR_AvatarButton.processName = "VRUI_Avater";
+            VR_AvatarButton.methods.Add((item) =>
             {
                 WindowController.VRMenuCanvasDelete();
                 if (!GameObject.Find("AvatarSelect_VRCanvas"))
@@ -830,14 +825,14 @@ namespace TorraRex.UI
                 }
                 
             });
-            VR_AvaterButton.methods.Add((item) =>
+            VR_AvatarButton.methods.Add((item) =>
             {
                 if (GameObject.Find("AvatarSelect_VRCanvas"))
                 {
                     WindowController.DeleteWindow("AvatarSelect_VRCanvas");
                 }
             });
-            processes.Add(VR_AvaterButton);
+            processes.Add(VR_AvatarButton);
             //設定
             ItemData VR_SettingButton = ItemData.Create();
             VR_SettingButton.processName = "VRUI_Setting";
