@@ -686,8 +686,8 @@ namespace TorraRex
 
               //グローバルKeyValueの保存が完了した
               socket.On(CMD_SAVED_GLOBAL_KEY_VALUE, (data) => {
-                // This log line is labelled with CMD_SAVED_USER_KEY_VALUE's name even though it handles the
-                // save-completed reply for global key-values.
+                // This log line is labelled with CMD_SAVED_USER_KEY_VALUE's name even though it
+                // handles the save-completed reply for global key-values.
                 Debug.Log($"{nameof(CMD_SAVED_USER_KEY_VALUE)}: " + data);
                 var json = data.ToString();
                 var modelData = JsonConvert.DeserializeObject<SavedGlobalKeyValueStatusModel>(json);
