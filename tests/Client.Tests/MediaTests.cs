@@ -80,10 +80,16 @@ public class MediaTests
         client.WaitLoginWindow();
         client.Send("send LayoutExport CreateJson");
         client.WaitFor(@"^\{""name"":""LayoutExport""");
+        // The file exists before its line is written; WriteLine ends it with a newline.
         var until = DateTime.UtcNow.AddSeconds(10);
-        while (!File.Exists(file) && DateTime.UtcNow < until) Thread.Sleep(100);
+        var text = "";
+        while (!text.EndsWith('\n') && DateTime.UtcNow < until)
+        {
+            Thread.Sleep(100);
+            if (File.Exists(file)) text = File.ReadAllText(file);
+        }
         // read back as WindowManager.Create reads json/<name>
-        var layout = UnityEngine.JsonUtility.FromJson<TorraRex.UI.WindowLayout>(File.ReadAllText(file));
+        var layout = UnityEngine.JsonUtility.FromJson<TorraRex.UI.WindowLayout>(text);
         Assert.Equal(("LayoutExport", "ExportWindow"), (layout.name, layout.layoutname));
         var item = Assert.Single(layout.layoutitemDatas);
         Assert.Equal(("Export_is2_ok", 1f, "ExportWindow", "Export", 2, "OK", "Dialog_Delete", "Button400ｘ80white"),
