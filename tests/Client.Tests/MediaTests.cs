@@ -81,13 +81,8 @@ public class MediaTests
         client.Send("send LayoutExport CreateJson");
         client.WaitFor(@"^\{""name"":""LayoutExport""");
         // The file exists before its line is written; WriteLine ends it with a newline.
-        var until = DateTime.UtcNow.AddSeconds(10);
         var text = "";
-        while (!text.EndsWith('\n') && DateTime.UtcNow < until)
-        {
-            Thread.Sleep(100);
-            if (File.Exists(file)) text = File.ReadAllText(file);
-        }
+        MenuTests.Until(() => File.Exists(file) && (text = File.ReadAllText(file)).EndsWith('\n'));
         // read back as WindowManager.Create reads json/<name>
         var layout = UnityEngine.JsonUtility.FromJson<TorraRex.UI.WindowLayout>(text);
         Assert.Equal(("LayoutExport", "ExportWindow"), (layout.name, layout.layoutname));
